@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A question dialog: m_tag names what it asks about.
+/// </summary>
+public class CommonDlgScript : MonoBehaviour {
+	public string m_tag = string.Empty;
+	public Text m_title;
+	public Text m_buttonText;
+}

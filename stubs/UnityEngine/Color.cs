@@ -1,0 +1,24 @@
+// Stand-in for Unity's Color (engine not available here).
+namespace UnityEngine
+{
+	public struct Color
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color (float r, float g, float b, float a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public static Color green { get { return new Color (0, 1, 0, 1); } }
+		internal static Color white { get { return new Color (1, 1, 1, 1); } }
+
+		public override string ToString () { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
+	}
+}

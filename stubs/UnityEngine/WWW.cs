@@ -1,0 +1,31 @@
+// Stand-in for Unity's WWW (engine not available here): "file://" URLs are read at once; there is no network.
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class WWW
+	{
+		string m_url;
+		byte[] m_bytes = new byte[0];
+		string m_error;
+
+		public WWW (string url)
+		{
+			m_url = url;
+			if (!url.StartsWith ("file://")) {
+				m_error = "no network here: " + url;
+			} else if (!File.Exists (url.Substring (7))) {
+				m_error = "file not found: " + url;
+			} else {
+				m_bytes = File.ReadAllBytes (url.Substring (7));
+			}
+		}
+
+		public string url { get { return m_url; } }
+		public byte[] bytes { get { return m_bytes; } }
+		public string text { get { return Encoding.UTF8.GetString (m_bytes); } }
+		public string error { get { return m_error; } }
+		public bool isDone { get { return true; } }
+	}
+}
