@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// What every placed object carries: its resource (lid, type, class), its place on the map (map,
+/// start tile, direction, scene mode), its pictures, and its animation status.
+/// </summary>
+public class DrawableItemScript : MonoBehaviour {
+	public string m_lid = string.Empty;
+	// The lid of the item this object holds: what a store sells, what a foe or box drops.
+	public string m_itemLid = string.Empty;
+	public string m_resType = string.Empty;
+	public string m_type = string.Empty;
+	public string m_resSceneIndex = string.Empty;
+	public AutoMapShowScript m_map;
+	public ResManagerScript m_resManager;
+	public int m_sceneMode = 0;
+	public int m_startTiledX = 0;
+	public int m_startTiledY = 0;
+	// 0 faces left, anything else right.
+	public int m_direction = 1;
+	public int m_canSpeedScale = 0;
+	public float m_speedScale = 1f;
+	public Vector2 m_curSpeed;
+	public Sprite m_iconImage;
+	public Texture2D m_tex;
+	public Object m_attackAniInfo;
+
+	// 0 idle, 1 walk, 2 in the air, 3 attack, 4 hurt, 5 dying, 6 fire or work, 7 spell, 8 dig.
+	public void setAniStatus(int c_status) {
+		Animator ani = GetComponent<Animator>();
+		if (ani) {
+			ani.SetInteger("status", c_status);
+		}
+	}
+}
