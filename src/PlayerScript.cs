@@ -2838,7 +2838,7 @@ public class PlayerScript : ItemCommonScript
 				}
 				// No HP is subtracted in the code shown here. Any damage must come from
 				// configItemEffect, since the alive and dead branches below read m_hp afterwards.
-				configItemEffect (c_slugInfo);
+				configItemEffect (c_slugInfo, c_atk);
 
 				cantRecvATK = true;
 		
