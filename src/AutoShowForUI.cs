@@ -17,35 +17,25 @@ public class AutoShowForUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Moves the alpha of each faded element by c_step, kept within 0..m_dest; returns 1 while any is
-	/// still below m_dest. With m_showThis false the root's own graphics are left alone.
+	/// Moves the alpha of each faded Image and Text by c_step, kept within 0..m_dest; returns 1 while
+	/// any is still below m_dest. With m_showThis false the root's own graphics are left alone.
 	/// </summary>
 	int step (float c_step) {
 		int left = 0;
-		foreach (Image im in gameObject.GetComponentsInChildren<Image> ()) {
-			if (m_showThis || im.gameObject != gameObject) {
-				im.color = alpha (im.color, c_step, ref left);
+		foreach (Graphic g in gameObject.GetComponentsInChildren<Graphic> ()) {
+			if (!m_showThis && g.gameObject == gameObject) {
+				continue;
 			}
-		}
-		foreach (Text tt in gameObject.GetComponentsInChildren<Text> ()) {
-			if (m_showThis || tt.gameObject != gameObject) {
-				tt.color = alpha (tt.color, c_step, ref left);
+			Color c = g.color;
+			float a = c.a + c_step;
+			if (a >= m_dest) {
+				a = m_dest;
+			} else {
+				left = 1;
 			}
+			g.color = new Color (c.r, c.g, c.b, a < 0 ? 0 : a);
 		}
 		return left;
-	}
-
-	Color alpha (Color c_color, float c_step, ref int c_left) {
-		float a = c_color.a + c_step;
-		if (a >= m_dest) {
-			a = m_dest;
-		} else {
-			c_left = 1;
-		}
-		if (a < 0) {
-			a = 0;
-		}
-		return new Color (c_color.r, c_color.g, c_color.b, a);
 	}
 
 	/// <summary>

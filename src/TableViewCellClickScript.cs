@@ -12,9 +12,6 @@ public class TableViewCellClickScript : MonoBehaviour {
 		if (trigger == null) {
 			trigger = gameObject.AddComponent<EventTrigger> ();
 		}
-		if (trigger.triggers == null) {
-			trigger.triggers = new System.Collections.Generic.List<EventTrigger.Entry> ();
-		}
 		EventTrigger.Entry entry = new EventTrigger.Entry ();
 		entry.eventID = EventTriggerType.PointerDown;
 		entry.callback = new EventTrigger.TriggerEvent ();
