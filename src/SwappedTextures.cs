@@ -1,15 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows the same sprite rectangle, with the same pivot, cut from another texture.
+/// Shows the same sprite rectangle cut from another texture (centre pivot, as the game's sprites).
 /// </summary>
 public class SwappedTextures : MonoBehaviour
 {
 	public void SwapTexture (Texture2D c_tex)
 	{
 		SpriteRenderer r = GetComponent<SpriteRenderer> ();
-		Sprite old = r.sprite;
-		Rect rect = old.textureRect;
-		r.sprite = Sprite.Create (c_tex, rect, new Vector2 (old.pivot.x / rect.width, old.pivot.y / rect.height));
+		r.sprite = Sprite.Create (c_tex, r.sprite.textureRect, new Vector2 (0.5f, 0.5f));
 	}
 }
