@@ -263,10 +263,7 @@ public class ItemCommonScript : MonoBehaviour {
 			m_itemInfo = GetComponent<DrawableItemScript>();
 		}
 		if (m_itemInfo && !string.IsNullOrEmpty(m_itemInfo.m_itemLid)) {
-			GameObject rewardObj = GDataClassScript.Instance.putObjByLid(m_itemInfo.m_itemLid, transform.position);
-			if (rewardObj) {
-				rewardObj.SetActive(true);
-			}
+			GDataClassScript.Instance.putObjByLid(m_itemInfo.m_itemLid, transform.position);
 		}
 	}
 
