@@ -18,6 +18,14 @@ public class CameraConMainScript : MonoBehaviour {
 			Application.LoadLevel(m_nextScene);
 			return;
 		}
+		if (m_act == 2 && targetObj) {
+			// the player was placed at the ship kinematic: physics takes it over once the camera is on it
+			m_act = 0;
+			PlayerScript ps = targetObj.GetComponent<PlayerScript>();
+			if (ps) {
+				ps.enableRigidbody2D(true);
+			}
+		}
 		if (targetObj) {
 			transform.position = new Vector3(targetObj.transform.position.x, targetObj.transform.position.y, transform.position.z);
 		}

@@ -392,6 +392,7 @@ public class PlayerScript : ItemCommonScript
 						return;
 				}
 		
+				m_buttonAT = 1;
 				switchGun ();
 		}
 
@@ -484,6 +485,16 @@ public class PlayerScript : ItemCommonScript
 		{
 				if (killedT == 1) {
 						return;
+				}
+				// A jump leaves the ground once per press; jumpButtonT keeps the launch step from
+				// counting as a landing.
+				if (jumping == 0 && jumpButtonTag == true && jumpForceT <= 0 && jumpForce > 0) {
+						jumpButtonTag = false;
+						jumping = 1;
+						jumpButtonT = 3;
+						jumpForceT = jumpForceTime;
+						m_jumpCount++;
+						m_body.AddForce (new Vector2 (0, jumpForce));
 				}
 		}
 
