@@ -39,7 +39,7 @@ public class StartTests : GameTest
 			"commonDlgCanClosePre", "ShopDlgP", "ShopDlg", "UIEnemyStatusBar", "MissionDlg", "UIFeedbackDlg", "item/reward/coinsA",
 			"RewardBasePre", "RewardReportCell", "UIShopButton", "UITextDlg", "UITextDlgTiled", "UIMainMenuBackground", "buttonBackground",
 			"ButtonIconEraser", "ButtonIconPlay", "item/reward/gemsIcon", "item/reward/coinsIcon", "resCatalog", "language", "IAPProductCatalog" };
-		Assert.Empty(paths.Where(p => Resources.Load(p) == null));
+		Assert.DoesNotContain(paths, p => Resources.Load(p) == null);
 		HostScene.build("default");
 		ResManagerScript rm = find("MapEditor").GetComponent<ResManagerScript>();
 		foreach (string lid in new[] { "GunA", "GunB", "GunC", "GunD", "GunF", "lgrGun_e", "lgrGun_g", "lgr18x0", "lgr19x0", "lgrHelperGun", "template5",
