@@ -239,6 +239,10 @@ public partial class AutoMapShowScript : MonoBehaviour
 		m_itemMenuUI=GameObject.Find("UIItemMenu");
 		// the rebuilt ConMode1 is the only game UI: the dialogs of mode 1 go under it too
 		m_RPGGameUI=m_gameUI;
+		GDataClassScript.Instance.m_mainUI=m_gameUI;
+		// one system menu for both modes, hidden by updateGameModeUI until asked for
+		m_gameModeSysMenuUI=GameObject.Find("UISysMenu");
+		m_editModeSysMenuUI=m_gameModeSysMenuUI;
 	}
 
 	public void updateGameModeUI()

@@ -1,0 +1,401 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Issue 9: the parts a level is made of (fades, highlights, pools, ball, brick, guns' other calls, debug rewards, map loading).
+public class PartsTests : GameTest
+{
+	static GameObject make(string c_name, float c_x, float c_y)
+	{
+		GameObject go = new GameObject();
+		go.name = c_name;
+		go.transform.position = new Vector3(c_x, c_y, 0);
+		return go;
+	}
+
+	static GameObject sprite(string c_name, float c_x, float c_y)
+	{
+		GameObject go = make(c_name, c_x, c_y);
+		go.AddComponent<SpriteRenderer>();
+		return go;
+	}
+
+	static GameObject spawn(string c_path, float c_x, float c_y)
+	{
+		GameObject go = UnityEngine.Object.Instantiate((GameObject)Resources.Load(c_path));
+		go.transform.position = new Vector3(c_x, c_y, 0);
+		return go;
+	}
+
+	static float alpha(GameObject c_obj) { return c_obj.GetComponent<SpriteRenderer>().material.color.a; }
+
+	static float light(Material c_mat)
+	{
+		Dictionary<string, float> f = (Dictionary<string, float>)typeof(Material).GetField("m_floats", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c_mat);
+		return f.TryGetValue("_LightValue", out float v) ? v : float.NaN;
+	}
+
+	static int plays(AudioSource c_s) { return (int)typeof(AudioSource).GetField("m_playCount", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c_s); }
+
+	// ---- fades ----
+
+	[Fact]
+	public void AHitEffectFadesOutThenIsGone()
+	{
+		HostScene.build("default");
+		GameObject fx = spawn("res/hitEffect", 3, 2);
+		run("frames 8");
+		Assert.Equal(8f / 15f, alpha(fx), 3);
+		Assert.Equal(alpha(fx), fx.GetComponent<SpriteRenderer>().color.a, 3);
+		run("frames 8");
+		Assert.True(fx == null);
+	}
+
+	[Fact]
+	public void ACachedFadeDeactivatesRestoresAlphaAndDropsItsHelpers()
+	{
+		GameObject go = sprite("smoke", 0, 0);
+		go.AddComponent<DustScript>();
+		go.AddComponent<SimGroundScript>();
+		AutoHideAndDeleteScript ah = go.AddComponent<AutoHideAndDeleteScript>();
+		ah.m_useCache = true;
+		ah.setTime(10);
+		EngineLoop.Step(11);
+		Assert.False(go == null);
+		Assert.False(go.activeSelf);
+		Assert.Equal(1f, alpha(go));
+		Assert.Equal(1f, go.GetComponent<SpriteRenderer>().color.a);
+		Assert.Null(go.GetComponent<DustScript>());
+		Assert.Null(go.GetComponent<SimGroundScript>());
+		Assert.Null(go.GetComponent<AutoHideAndDeleteScript>());
+	}
+
+	[Fact]
+	public void AShotThatLeavesTheViewIsRemovedEarly()
+	{
+		HostScene.build("default");
+		GameObject slug = spawn("res/slugA", 1, 2);
+		run("frames 2");
+		Assert.False(slug == null);
+		slug.transform.position = new Vector3(60, 2, 0);
+		run("frames 2");
+		Assert.True(slug == null);
+	}
+
+	[Fact]
+	public void ARecoveringSpriteFadesHidesAndRearms()
+	{
+		GameObject go = sprite("spark", 0, 0);
+		go.AddComponent<AutoHideAndRecoverScript>();
+		EngineLoop.Step(20);
+		Assert.InRange(alpha(go), 0.5f, 0.99f);
+		EngineLoop.Step(150);
+		Assert.False(go.activeSelf);
+		Assert.Equal(1f, alpha(go));
+		go.SetActive(true);
+		EngineLoop.Step(20);
+		Assert.InRange(alpha(go), 0.5f, 0.99f);
+	}
+
+	[Fact]
+	public void AutoHideLeavesTheSpriteClearAndRemovesItself()
+	{
+		GameObject go = sprite("mark", 0, 0);
+		go.AddComponent<AutoHideScript>().setTime(10);
+		EngineLoop.Step(5);
+		Assert.Equal(0.6f, alpha(go), 3);
+		EngineLoop.Step(6);
+		Assert.Equal(0f, alpha(go));
+		Assert.Null(go.GetComponent<AutoHideScript>());
+		Assert.True(go.activeSelf);
+	}
+
+	[Fact]
+	public void NotesAndFloatingTextsFadeThenHideOrGo()
+	{
+		enter();
+		data.showNote("Hello");
+		GameObject note = find("UINoteLabel");
+		Text t = note.GetComponent<Text>();
+		run("frames 120");
+		Assert.Equal(1f, t.color.a);
+		run("frames 25");
+		Assert.InRange(t.color.a, 0.4f, 0.6f);
+		run("frames 30");
+		Assert.False(note.activeSelf);
+		Assert.Null(note.GetComponent<AutoHideUIScript>());
+
+		data.showTextToObj(find("Player"), "+1", new Color(1, 1, 0, 1), 1, 1, new Vector2(0, 0), 10);
+		GameObject tt = find("TextToObj");
+		run("frames 31");
+		Assert.True(tt == null);
+	}
+
+	// ---- highlights ----
+
+	[Fact]
+	public void APlayerShotTurnsTheSpriteWhiteForAboutFiveFrames()
+	{
+		GameObject go = sprite("crate", 0, 0);
+		go.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
+		AutoHighLightScript hl = go.AddComponent<AutoHighLightScript>();
+		hl.m_whiteMat = new Material { color = new Color(1, 1, 1, 1) };
+		hl.m_defMat = new Material { color = new Color(0.5f, 0.5f, 0.5f, 1) };
+		GameObject shot = make("shot", 3, 0);
+		shot.tag = "playerSlug";
+		shot.AddComponent<BoxCollider2D>().isTrigger = true;
+		shot.AddComponent<Rigidbody2D>().isKinematic = true;
+		EngineLoop.Step(2);
+		shot.transform.position = new Vector3(0.2f, 0, 0);
+		EngineLoop.Step(1);
+		SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
+		Assert.Equal(1f, sr.material.color.r);
+		EngineLoop.Step(4);
+		Assert.Equal(1f, sr.material.color.r);
+		EngineLoop.Step(1);
+		Assert.Equal(0.5f, sr.material.color.r);
+	}
+
+	[Fact]
+	public void ARewardFlashSwingsItsLightUntilSetBack()
+	{
+		Material shared = new Material();
+		GameObject a = sprite("rewardA", 0, 0), b = sprite("rewardB", 2, 0);
+		a.GetComponent<SpriteRenderer>().material = shared;
+		b.GetComponent<SpriteRenderer>().material = shared;
+		RewardFlashScript f = a.AddComponent<RewardFlashScript>();
+		f.m_defMat = new Material();
+		List<float> seen = new List<float>();
+		for (int i = 0; i < 80; i++)
+		{
+			EngineLoop.Step(1);
+			seen.Add(light(a.GetComponent<SpriteRenderer>().material));
+		}
+		Assert.InRange(seen.Max(), 1.3f, 1.34f);
+		Assert.InRange(seen.Skip(40).Min(), -0.05f, 0f);
+		Assert.True(float.IsNaN(light(shared)));
+		f.setToDefMat();
+		EngineLoop.Step(3);
+		Assert.Null(a.GetComponent<RewardFlashScript>());
+		Assert.True(float.IsNaN(light(a.GetComponent<SpriteRenderer>().material)));
+	}
+
+	[Fact]
+	public void AShadowFadesWithTheDistanceToThePlayer()
+	{
+		enter();
+		Vector3 p = find("Player").transform.position;
+		GameObject sh = sprite("shadow", p.x, p.y);
+		sh.GetComponent<SpriteRenderer>().color = new Color(0, 0, 0, 0.8f);
+		sh.AddComponent<autoLightShadowScript>();
+		run("frames 2");
+		Assert.Equal(0.8f, sh.GetComponent<SpriteRenderer>().color.a, 3);
+		sh.transform.position = p + new Vector3(7.5f, 0, 0);
+		run("frames 1");
+		Assert.Equal(0.4f, sh.GetComponent<SpriteRenderer>().color.a, 2);
+		sh.transform.position = p + new Vector3(0, 12, 0);
+		run("frames 1");
+		Assert.Equal(0f, sh.GetComponent<SpriteRenderer>().color.a);
+	}
+
+	// ---- pools ----
+
+	[Fact]
+	public void PoolsHandOutTheirIdleObjectsUntilEmpty()
+	{
+		HostScene.build("default");
+		GameObject pool = make("pool", 0, 0);
+		CacheScript cs = pool.AddComponent<CacheScript>();
+		GameObject smoke = make("smokeTpl", 0, 0);
+		smoke.AddComponent<OnDeleteThisScript>();
+		cs.initMinCache((GameObject)Resources.Load("res/hitEffect"), 10);
+		cs.initSmokeCache(smoke, 3);
+		List<GameObject> got = new List<GameObject>();
+		for (GameObject o = cs.getMinObj(); o != null; o = cs.getMinObj())
+		{
+			Assert.False(o.activeSelf);
+			o.SetActive(true);
+			got.Add(o);
+		}
+		Assert.Equal(10, got.Distinct().Count());
+		Assert.Equal("pool_0", got[0].name);
+		GameObject s = cs.getSmokeObj();
+		Assert.True(s.GetComponent<OnDeleteThisScript>().m_useCache);
+		s.SetActive(true);
+		s.GetComponent<OnDeleteThisScript>().onDeleteThis();
+		Assert.False(s == null);
+		Assert.Same(s, cs.getSmokeObj());
+	}
+
+	// ---- ball, brick, reward ----
+
+	[Fact]
+	public void ABallRollsAfterLandingAndTurnsAtAWall()
+	{
+		HostScene.build("default");
+		GameObject ball = sprite("ball", 36, 2);
+		ball.AddComponent<Rigidbody2D>();
+		ball.AddComponent<CircleCollider2D>().radius = 0.5f;
+		RollBallScript rb = ball.AddComponent<RollBallScript>();
+		ball.SendMessage("startRun", SendMessageOptions.DontRequireReceiver);
+		run("frames 60");
+		Assert.True(ball.transform.position.x > 36.5f);
+		run("frames 120");
+		Assert.True(ball.GetComponent<Rigidbody2D>().velocity.x < 0);
+		Assert.NotEqual(0f, ball.transform.eulerAngles.z);
+		rb.endRun();
+	}
+
+	[Fact]
+	public void ABrickMovingUpBreaksABoxAndFallsBack()
+	{
+		HostScene.build("default");
+		GameObject box = sprite("box", 5, 4);
+		box.tag = "box";
+		box.layer = LayerMask.NameToLayer("box");
+		box.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
+		box.AddComponent<BoxScript>().m_hp = 500;
+		GameObject body = make("jumper", 5, 2);
+		Rigidbody2D rb = body.AddComponent<Rigidbody2D>();
+		rb.gravityScale = 0;
+		GameObject brick = make("brick", 5, 2.5f);
+		brick.transform.parent = body.transform;
+		brick.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.2f);
+		brick.AddComponent<ImpactBrickScript>();
+		rb.velocity = new Vector2(0, 5);
+		run("frames 30");
+		Assert.True(box == null);
+		Assert.True(rb.velocity.y < 0);
+	}
+
+	[Fact]
+	public void ARewardRingsOnlyOnAHardLanding()
+	{
+		HostScene.build("default");
+		GameObject r = sprite("drop", 10, 2.5f);
+		r.AddComponent<Rigidbody2D>();
+		r.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+		RewardCommonScript rcs = r.AddComponent<RewardCommonScript>();
+		rcs.m_sound = r.AddComponent<AudioSource>();
+		run("frames 60");
+		Assert.Equal(1, plays(rcs.m_sound));
+		rcs.onShow();
+		Assert.Equal(LayerMask.NameToLayer("reward"), r.layer);
+	}
+
+	// ---- guns ----
+
+	[Fact]
+	public void AGunLevelsUpWithExperienceAndShowsIt()
+	{
+		enter();
+		GunScript g = find("PlayerGun").GetComponent<GunScript>();
+		g.addExp(20);
+		Assert.Equal(1, g.m_level);
+		g.addExp(1);
+		Assert.Equal(2, g.m_level);
+		Assert.StartsWith("Lv.2 ", text("GunText"));
+		g.addExp(33);
+		Assert.Equal(3, g.m_level);
+		g.addExp(46);
+		Assert.Equal(4, g.m_level);
+		Assert.Equal(1f, find("GunL").transform.localScale.x);
+	}
+
+	[Fact]
+	public void ABurstFiresItsShotsThenStops()
+	{
+		enter();
+		GunScript g = find("PlayerGun").GetComponent<GunScript>();
+		int start = g.m_slugCount;
+		g.onDartle();
+		run("frames 90");
+		Assert.Equal(start - 8, g.m_slugCount);
+		run("frames 30");
+		Assert.Equal(start - 8, g.m_slugCount);
+	}
+
+	[Fact]
+	public void AGunLocksOnATargetWithinFiftyDegreesAndGoesBack()
+	{
+		enter();
+		GameObject gun = find("GunA");
+		GunScript g = gun.GetComponent<GunScript>();
+		GameObject t = make("target", gun.transform.position.x + 3, gun.transform.position.y + 3);
+		g.startLockAngle(t);
+		run("frames 2");
+		Assert.Equal(45f, gun.transform.eulerAngles.z, 1);
+		t.transform.position = gun.transform.position + new Vector3(0, 5, 0);
+		run("frames 2");
+		Assert.Equal(50f, gun.transform.eulerAngles.z, 1);
+		g.endLockAngle();
+		Assert.Equal(0f, gun.transform.eulerAngles.z, 1);
+	}
+
+	[Fact]
+	public void GunInfoFillsThePanel()
+	{
+		enter();
+		GameObject panel = make("infoBar", 0, 0);
+		infoBarScript ib = panel.AddComponent<infoBarScript>();
+		ib.m_type = make("type", 0, 0).AddComponent<Text>();
+		ib.m_speed = make("speed", 0, 0).AddComponent<Text>();
+		ib.m_atk = make("atk", 0, 0).AddComponent<Text>();
+		find("GunA").GetComponent<GunScript>().showGunInfo(panel);
+		Assert.Equal("[Standard]", ib.m_type.text);
+		Assert.Equal((10 / 60f).ToString(), ib.m_speed.text);
+	}
+
+	[Fact]
+	public void AGunWithoutAmmoCountingReloadsWhenEmpty()
+	{
+		enter();
+		GunScript g = find("PlayerGun").GetComponent<GunScript>();
+		g.m_slugCount = 1;
+		Assert.Equal(30, g.fire());
+	}
+
+	// ---- debug rewards, xcode command ----
+
+	[Fact]
+	public void DebugModePutsARewardAndAGunByThePlayerAndFillsTheBars()
+	{
+		enter();
+		PlayerPrefs.SetString("cfdebug", "yes");
+		PlayerScript p = player;
+		p.m_hp = 1;
+		int before = EngineLoop.AllObjects().Length;
+		run("call MapEditor onPutRewardOnDebueMode");
+		Assert.Equal("100", text("GemsText"));
+		Assert.Equal("100", text("CoinsText"));
+		Assert.Equal(p.m_hpMax, p.m_hp);
+		Assert.Equal(before + 2, EngineLoop.AllObjects().Length);
+	}
+
+	[Fact]
+	public void TheXcodeCommandGivesAHundredGems()
+	{
+		enter();
+		run("call MapEditor onxcodeCommand any");
+		Assert.Equal("100", text("GemsText"));
+	}
+
+	// ---- map loading ----
+
+	[Fact]
+	public void TheMapIsReadAndAMissingMapLeavesTheLevelEmpty()
+	{
+		HostScene.build("default");
+		Assert.Equal(40, map.m_width);
+		Assert.True(File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", "maps", "default.json")));
+		EngineLoop.Reset();
+		HostScene.build("nosuchmap");
+		Assert.Equal(0, map.m_width);
+		Assert.Null(find("Ship"));
+	}
+}
