@@ -23,13 +23,33 @@ public class DrawableItemScript : MonoBehaviour {
 	public Vector2 m_curSpeed;
 	public Sprite m_iconImage;
 	public Texture2D m_tex;
-	public Object m_attackAniInfo;
+	public AniScript m_attackAniInfo;
+	int m_status;
+	int m_frame;
 
 	// 0 idle, 1 walk, 2 in the air, 3 attack, 4 hurt, 5 dying, 6 fire or work, 7 spell, 8 dig.
 	public void setAniStatus(int c_status) {
 		Animator ani = GetComponent<Animator>();
 		if (ani) {
 			ani.SetInteger("status", c_status);
+		}
+		if (c_status != m_status) {
+			m_status = c_status;
+			m_frame = 0;
+		}
+	}
+
+	// Without an Animator the attack clip sends its own events: onAttack at the hit frame, onAttackEnd at its end.
+	void FixedUpdate() {
+		if (m_status != 3 || m_attackAniInfo == null || GetComponent<Animator>()) {
+			return;
+		}
+		m_frame++;
+		if (m_frame == m_attackAniInfo.m_hitFrame) {
+			gameObject.SendMessage("onAttack", SendMessageOptions.DontRequireReceiver);
+		}
+		if (m_frame == m_attackAniInfo.m_frameCount) {
+			gameObject.SendMessage("onAttackEnd", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

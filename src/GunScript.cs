@@ -318,6 +318,7 @@ public class GunScript : MonoBehaviour {
 	}
 
 	public void levelUpTo(int c_level){
+		m_level = c_level;
 	}
 
 	/// <summary>

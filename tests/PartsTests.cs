@@ -56,18 +56,25 @@ public class PartsTests : GameTest
 		Assert.True(fx == null);
 	}
 
-	[Fact]
-	public void ACachedFadeDeactivatesRestoresAlphaAndDropsItsHelpers()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ACachedFadeOrLeavingTheViewDeactivatesRestoresAlphaAndDropsItsHelpers(bool c_leave)
 	{
-		GameObject go = sprite("smoke", 0, 0);
+		HostScene.build("default");
+		GameObject go = sprite("smoke", 1, 1);
 		go.AddComponent<DustScript>();
 		go.AddComponent<SimGroundScript>();
 		AutoHideAndDeleteScript ah = go.AddComponent<AutoHideAndDeleteScript>();
 		ah.m_useCache = true;
 		ah.setTime(10);
-		EngineLoop.Step(11);
-		Assert.False(go == null);
-		Assert.False(go.activeSelf);
+		EngineLoop.Step(c_leave ? 3 : 11);
+		if (c_leave)
+		{
+			go.transform.position = new Vector3(60, 1, 0);
+			EngineLoop.Step(1);
+		}
+		Assert.False(go == null || go.activeSelf);
 		Assert.Equal(1f, alpha(go));
 		Assert.Equal(1f, go.GetComponent<SpriteRenderer>().color.a);
 		Assert.Null(go.GetComponent<DustScript>());
@@ -224,6 +231,8 @@ public class PartsTests : GameTest
 		}
 		Assert.Equal(10, got.Distinct().Count());
 		Assert.Equal("pool_0", got[0].name);
+		cs.initMidCache(smoke, 2);
+		Assert.Same(cs.getMidObj(), cs.getMidObj());
 		GameObject s = cs.getSmokeObj();
 		Assert.True(s.GetComponent<OnDeleteThisScript>().m_useCache);
 		s.SetActive(true);
@@ -234,56 +243,95 @@ public class PartsTests : GameTest
 
 	// ---- ball, brick, reward ----
 
-	[Fact]
-	public void ABallRollsAfterLandingAndTurnsAtAWall()
+	static GameObject ball(float c_x, int c_dir, bool c_testGround)
 	{
-		HostScene.build("default");
-		GameObject ball = sprite("ball", 36, 2);
-		ball.AddComponent<Rigidbody2D>();
-		ball.AddComponent<CircleCollider2D>().radius = 0.5f;
-		RollBallScript rb = ball.AddComponent<RollBallScript>();
-		ball.SendMessage("startRun", SendMessageOptions.DontRequireReceiver);
-		run("frames 60");
-		Assert.True(ball.transform.position.x > 36.5f);
-		run("frames 120");
-		Assert.True(ball.GetComponent<Rigidbody2D>().velocity.x < 0);
-		Assert.NotEqual(0f, ball.transform.eulerAngles.z);
-		rb.endRun();
+		foreach (float[] f in new[] { new float[] { 5, 0, 10, 1 }, new float[] { 9.5f, 1.5f, 1, 2 } })
+		{
+			GameObject g = make("floor", f[0], f[1]);
+			g.tag = "ground";
+			g.layer = LayerMask.NameToLayer("ground");
+			g.AddComponent<BoxCollider2D>().size = new Vector2(f[2], f[3]);
+		}
+		GameObject go = sprite("ball", c_x, 1.5f);
+		go.AddComponent<Rigidbody2D>();
+		go.AddComponent<CircleCollider2D>().radius = 0.5f;
+		go.AddComponent<DrawableItemScript>().m_direction = c_dir;
+		go.AddComponent<RollBallScript>().m_testGround = c_testGround;
+		go.SendMessage("startRun", SendMessageOptions.DontRequireReceiver);
+		return go;
 	}
 
 	[Fact]
-	public void ABrickMovingUpBreaksABoxAndFallsBack()
+	public void ABallRollsAfterLandingSpinsAndTurnsAtAWall()
+	{
+		GameObject b = ball(5, 1, false);
+		Rigidbody2D rb = b.GetComponent<Rigidbody2D>();
+		EngineLoop.Step(20);
+		Assert.Equal(2f, rb.velocity.x);
+		float x = b.transform.position.x, z = b.transform.eulerAngles.z;
+		EngineLoop.Step(10);
+		float turned = (z - b.transform.eulerAngles.z + 360) % 360;
+		Assert.Equal((b.transform.position.x - x) / 3.14f * 360, turned, 1);
+		EngineLoop.Step(100);
+		Assert.Equal(-2f, rb.velocity.x);
+		Assert.InRange(b.transform.position.x, 7.5f, 8.5f);
+		b.GetComponent<RollBallScript>().endRun();
+		EngineLoop.Step(300);
+		Assert.True(b.transform.position.y < 0);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ABallTurnsAtALedgeOnlyWhenItTestsTheGround(bool c_test)
+	{
+		GameObject b = ball(3, 0, c_test);
+		EngineLoop.Step(150);
+		Assert.Equal(c_test, b.transform.position.x > 0);
+		Assert.Equal(c_test ? 2f : -2f, b.GetComponent<Rigidbody2D>().velocity.x);
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ABrickMovingUpHitsABoxThatUsesHpAndFallsBack(bool c_noHp)
 	{
 		HostScene.build("default");
 		GameObject box = sprite("box", 5, 4);
 		box.tag = "box";
 		box.layer = LayerMask.NameToLayer("box");
 		box.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
-		box.AddComponent<BoxScript>().m_hp = 500;
+		BoxScript bs = box.AddComponent<BoxScript>();
+		bs.m_hp = 1500;
+		bs.dontUseHP = c_noHp;
 		GameObject body = make("jumper", 5, 2);
 		Rigidbody2D rb = body.AddComponent<Rigidbody2D>();
 		rb.gravityScale = 0;
 		GameObject brick = make("brick", 5, 2.5f);
 		brick.transform.parent = body.transform;
-		brick.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.2f);
+		BoxCollider2D bc = brick.AddComponent<BoxCollider2D>();
+		bc.size = new Vector2(0.5f, 0.2f);
+		bc.isTrigger = true;
 		brick.AddComponent<ImpactBrickScript>();
 		rb.velocity = new Vector2(0, 5);
 		run("frames 30");
-		Assert.True(box == null);
-		Assert.True(rb.velocity.y < 0);
+		Assert.Equal(c_noHp ? 1500 : 500, bs.m_hp);
+		Assert.Equal(c_noHp, rb.velocity.y > 0);
 	}
 
-	[Fact]
-	public void ARewardRingsOnlyOnAHardLanding()
+	[Theory]
+	[InlineData(2.5f, 1)]
+	[InlineData(1.35f, 0)]
+	public void ARewardRingsOnlyOnAHardLanding(float c_y, int c_plays)
 	{
 		HostScene.build("default");
-		GameObject r = sprite("drop", 10, 2.5f);
+		GameObject r = sprite("drop", 10.5f, c_y);
 		r.AddComponent<Rigidbody2D>();
 		r.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
 		RewardCommonScript rcs = r.AddComponent<RewardCommonScript>();
 		rcs.m_sound = r.AddComponent<AudioSource>();
 		run("frames 60");
-		Assert.Equal(1, plays(rcs.m_sound));
+		Assert.Equal(c_plays, plays(rcs.m_sound));
 		rcs.onShow();
 		Assert.Equal(LayerMask.NameToLayer("reward"), r.layer);
 	}
@@ -349,32 +397,50 @@ public class PartsTests : GameTest
 		find("GunA").GetComponent<GunScript>().showGunInfo(panel);
 		Assert.Equal("[Standard]", ib.m_type.text);
 		Assert.Equal((10 / 60f).ToString(), ib.m_speed.text);
+		find("GunA").GetComponent<GunScript>().showGunInfo(null);
 	}
 
-	[Fact]
-	public void AGunWithoutAmmoCountingReloadsWhenEmpty()
+	[Theory]
+	[InlineData(false, 30)]
+	[InlineData(true, 0)]
+	public void OnlyAGunWithoutAmmoCountingReloadsWhenEmpty(bool c_counts, int c_left)
 	{
 		enter();
 		GunScript g = find("PlayerGun").GetComponent<GunScript>();
+		g.m_useSlugCount = c_counts;
 		g.m_slugCount = 1;
-		Assert.Equal(30, g.fire());
+		Assert.Equal(c_left, g.fire());
+		g.m_fireT = 0;
+		Assert.Equal(c_left, g.fire());
 	}
 
 	// ---- debug rewards, xcode command ----
+
+	static GameObject[] near(float c_x)
+	{
+		return EngineLoop.AllObjects().Where(g => g.tag == "reward" && Math.Abs(g.transform.position.x - c_x) < 0.01f).ToArray();
+	}
 
 	[Fact]
 	public void DebugModePutsARewardAndAGunByThePlayerAndFillsTheBars()
 	{
 		enter();
-		PlayerPrefs.SetString("cfdebug", "yes");
 		PlayerScript p = player;
 		p.m_hp = 1;
-		int before = EngineLoop.AllObjects().Length;
+		float x = p.transform.position.x;
+		run("call MapEditor onPutRewardOnDebueMode");
+		Assert.Equal("0", text("GemsText"));
+		Assert.Empty(near(x + 8));
+		PlayerPrefs.SetString("cfdebug", "yes");
 		run("call MapEditor onPutRewardOnDebueMode");
 		Assert.Equal("100", text("GemsText"));
 		Assert.Equal("100", text("CoinsText"));
 		Assert.Equal(p.m_hpMax, p.m_hp);
-		Assert.Equal(before + 2, EngineLoop.AllObjects().Length);
+		Assert.Equal(p.m_mpMax, p.m_mp);
+		GameObject reward = near(x + 8).Single(), gun = near(x + 5).Single(g => g.GetComponent<ShowTextDlgScript>());
+		Assert.Equal(LayerMask.NameToLayer("reward"), reward.layer);
+		run("frames 361");
+		Assert.True(reward == null && gun == null);
 	}
 
 	[Fact]

@@ -47,6 +47,8 @@ public class ShopTests : GameTest
 		Assert.Contains("text PriceText: USD 0.99", screen);
 		EngineLoop.Press(cells()[1]);
 		Assert.Equal(1, shop.m_curItem);
+		Assert.Same(shop.m_selectImage, cells()[1].GetComponent<Image>().sprite);
+		Assert.Same(shop.m_defaultImage, cells()[0].GetComponent<Image>().sprite);
 		run("call Shop onBuy", "frames 1");
 		Assert.Equal(4, data.m_coinsCount);
 		Assert.Equal("4", text("ShopCoinsText"));

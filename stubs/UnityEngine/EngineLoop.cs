@@ -73,6 +73,7 @@ namespace UnityEngine
 					resume (co);
 				}
 			}
+			visibility ();
 			foreach (Pending p in takeDue (s_destroys)) {
 				destroyNow (p.m_target);
 			}
@@ -82,6 +83,30 @@ namespace UnityEngine
 				foreach (GameObject go in s_objects.ToArray ()) {
 					if (go.transform.parent == null && !go.m_keepOnLoad) {
 						destroyNow (go);
+					}
+				}
+			}
+		}
+
+		// As Unity's rendering: a renderer that comes into or goes out of the main camera's view tells its object.
+		static void visibility ()
+		{
+			Camera cam = Camera.main;
+			float h = cam ? cam.orthographicSize : 0, w = h * Screen.width / Screen.height;
+			foreach (GameObject go in s_objects.ToArray ()) {
+				foreach (Component c in go.m_components.ToArray ()) {
+					Renderer r = c as Renderer;
+					if (!r) {
+						continue;
+					}
+					Bounds b = r.bounds;
+					Vector3 d = cam ? b.center - cam.transform.position : new Vector3 ();
+					bool seen = cam && r.enabled && go.activeInHierarchy && Math.Abs (d.x) <= w + b.size.x / 2 && Math.Abs (d.y) <= h + b.size.y / 2;
+					if (seen != r.m_visible) {
+						r.m_visible = seen;
+						if (go.activeInHierarchy) {
+							send (go, seen ? "OnBecameVisible" : "OnBecameInvisible", null, false);
+						}
 					}
 				}
 			}

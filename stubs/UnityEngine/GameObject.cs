@@ -98,6 +98,10 @@ namespace UnityEngine
 
 		public T GetComponent<T> ()
 		{
+			// as in Unity (MissingReferenceException): a destroyed object cannot be used
+			if (m_destroyed) {
+				throw new InvalidOperationException ("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+			}
 			return (T)(object)getComponent (typeof(T));
 		}
 

@@ -8,6 +8,9 @@ namespace UnityEngine
 	{
 		bool m_enabled = true;
 		Material m_material;
+		// As in Unity, reading material gives this renderer its own copy of an assigned (shared) one.
+		[NonSerialized] bool m_ownMaterial;
+		[NonSerialized] internal bool m_visible;
 
 		public bool enabled {
 			get { return m_enabled; }
@@ -16,12 +19,16 @@ namespace UnityEngine
 
 		public Material material {
 			get {
-				if (m_material == null) {
-					m_material = new Material ();
+				if (!m_ownMaterial) {
+					m_material = m_material == null ? new Material () : m_material.copy ();
+					m_ownMaterial = true;
 				}
 				return m_material;
 			}
-			set { m_material = value; }
+			set {
+				m_material = value;
+				m_ownMaterial = false;
+			}
 		}
 
 		internal virtual Vector3 localSize { get { return new Vector3 (); } }
@@ -53,6 +60,13 @@ namespace UnityEngine
 		public void SetFloat (string name, float value)
 		{
 			m_floats [name] = value;
+		}
+
+		internal Material copy ()
+		{
+			Material m = new Material { color = color, m_floats = new Dictionary<string, float> (m_floats) };
+			m.name = name;
+			return m;
 		}
 	}
 }
