@@ -243,6 +243,8 @@ public partial class AutoMapShowScript : MonoBehaviour
 		// one system menu for both modes, hidden by updateGameModeUI until asked for
 		m_gameModeSysMenuUI=GameObject.Find("UISysMenu");
 		m_editModeSysMenuUI=m_gameModeSysMenuUI;
+		// the new HUD shows the wallet as it is (loaded on the first run)
+		GDataClassScript.Instance.updateUI();
 	}
 
 	public void updateGameModeUI()

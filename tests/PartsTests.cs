@@ -371,7 +371,7 @@ public class PartsTests : GameTest
 	[Fact]
 	public void AGunLocksOnATargetWithinFiftyDegreesAndGoesBack()
 	{
-		enter();
+		HostScene.build("default");
 		GameObject gun = find("GunA");
 		GunScript g = gun.GetComponent<GunScript>();
 		GameObject t = make("target", gun.transform.position.x + 3, gun.transform.position.y + 3);
@@ -388,22 +388,23 @@ public class PartsTests : GameTest
 	[Fact]
 	public void GunInfoFillsThePanel()
 	{
-		enter();
+		HostScene.build("default");
 		GameObject panel = make("infoBar", 0, 0);
 		infoBarScript ib = panel.AddComponent<infoBarScript>();
 		ib.m_type = make("type", 0, 0).AddComponent<Text>();
 		ib.m_speed = make("speed", 0, 0).AddComponent<Text>();
 		ib.m_atk = make("atk", 0, 0).AddComponent<Text>();
-		find("GunA").GetComponent<GunScript>().showGunInfo(panel);
+		GunScript g = find("GunA").GetComponent<GunScript>();
+		g.showGunInfo(panel);
 		Assert.Equal("[Standard]", ib.m_type.text);
 		Assert.Equal((10 / 60f).ToString(), ib.m_speed.text);
-		find("GunA").GetComponent<GunScript>().showGunInfo(null);
+		g.showGunInfo(null);
 	}
 
 	[Theory]
-	[InlineData(false, 30)]
-	[InlineData(true, 0)]
-	public void OnlyAGunWithoutAmmoCountingReloadsWhenEmpty(bool c_counts, int c_left)
+	[InlineData(false, 30, 29)]
+	[InlineData(true, 0, 0)]
+	public void OnlyAGunWithoutAmmoCountingReloadsWhenEmpty(bool c_counts, int c_left, int c_next)
 	{
 		enter();
 		GunScript g = find("PlayerGun").GetComponent<GunScript>();
@@ -411,7 +412,7 @@ public class PartsTests : GameTest
 		g.m_slugCount = 1;
 		Assert.Equal(c_left, g.fire());
 		g.m_fireT = 0;
-		Assert.Equal(c_left, g.fire());
+		Assert.Equal(c_next, g.fire());
 	}
 
 	// ---- debug rewards, xcode command ----

@@ -1,42 +1,332 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// Playing a level (issue 6): the seven jobs from the start as the host joins them, then the rules they rest on.
 public class PlayTests : GameTest
 {
-	readonly ITestOutputHelper o;
-	public PlayTests(ITestOutputHelper c_o) { o = c_o; }
+	static int count(string c_name) { return EngineLoop.AllObjects().Count(g => g.name == c_name && g.activeInHierarchy); }
+	static Vector3 pos { get { return find("Player").transform.position; } }
+	static EnemyCommonScript enemy { get { return find("EnemyA").GetComponent<EnemyCommonScript>(); } }
 
-	[Fact]
-	public void Probe2()
+	// steps until c_done holds, at most c_frames frames
+	static void until(System.Func<bool> c_done, int c_frames)
 	{
-		data.m_gameMode = 1;
-		enter();
-		EnemyCommonScript e = find("EnemyA").GetComponent<EnemyCommonScript>();
-		run("press ButtonR", "frames 100", "release ButtonR", "frames 5");
-		o.WriteLine("p " + find("Player").transform.position + " e " + e.transform.position + " run " + e.m_runing + " hp " + e.m_hp + " mp " + player.m_mp + " gun " + player.m_gun + "/" + player.m_itemGun + " left " + player.m_leftGun);
-		run("press ButtonB");
-		for (int i = 0; i < 30; i++) {
-			run("frames 5");
-			o.WriteLine(i + " slugs " + EngineLoop.AllObjects().Count(g => g.name == "slugA") + " e " + (e ? e.transform.position + " hp " + e.m_hp : "gone") + " php " + player.m_hp + " mp " + player.m_mp + " exp " + player.m_exp + " lv " + text("LVText") + " target " + player.m_gunTarget);
-		}
-		o.WriteLine(run("screen"));
+		for (int i = 0; i < c_frames && !c_done(); i++) EngineLoop.Step();
 	}
 
 	[Fact]
-	public void Probe()
+	public void EnteringStartsThePlayerWithItsLoadedHpAndTheCameraFollowsIt()
 	{
 		enter();
-		EnemyCommonScript e = find("EnemyA").GetComponent<EnemyCommonScript>();
-		Camera.main.GetComponent<CameraConMainScript>();
-		o.WriteLine("enemy run " + e.m_runing + " hp " + e.m_hp + " atk " + e.m_atk + " tag " + e.gameObject.tag);
+		Assert.Equal(1, player.m_runing);
+		Assert.Equal("3/10", text("HPText"));
+		Assert.Equal("10/100", text("MPText"));
+		Assert.Equal("Lv.1", text("LVText"));
+		run("press ButtonR", "frames 30");
+		Assert.True(pos.x > 5);
+		Assert.Equal(pos.x, Camera.main.transform.position.x, 3);
+		Assert.Equal(pos.y, Camera.main.transform.position.y, 3);
+	}
+
+	[Fact]
+	public void ButtonsAndKeysRunAndTurnThePlayerAndAJumpFallsBackToTheGround()
+	{
+		enter();
+		float x = pos.x, ground = pos.y;
+		run("press ButtonR", "frames 30", "release ButtonR");
+		Assert.True(pos.x > x + 2.5f);
+		Assert.True(find("Player").transform.localScale.x > 0);
+		x = pos.x;
+		run("press ButtonL", "frames 30", "release ButtonL");
+		Assert.True(pos.x < x - 2.5f);
+		Assert.True(find("Player").transform.localScale.x < 0);
+		x = pos.x;
+		run("key D down", "frames 30", "key D up", "frames 30");
+		Assert.True(pos.x > x + 2.5f);
+		run("press ButtonA", "frames 10");
+		Assert.True(pos.y > ground + 0.3f);
+		run("frames 50");
+		Assert.True(pos.y > ground + 0.3f == false);
+		run("release ButtonA", "frames 10");
+		Assert.Equal(ground, pos.y, 2);
+		Assert.Equal(0, player.jumping);
+		Assert.Equal(1, player.m_jumpCount);
+	}
+
+	[Fact]
+	public void ButtonBFiresSlugsFromTheMuzzleThatFlyOnUntilReleased()
+	{
+		enter();
+		Vector3 gun = find("PlayerGun").transform.position;
+		run("press ButtonB", "frames 1");
+		GameObject slug = find("slugA");
+		Assert.Equal(gun.x + 0.25f, slug.transform.position.x, 0);
+		Assert.Equal(gun.y, slug.transform.position.y, 0);
+		float x = slug.transform.position.x;
+		run("frames 15");
+		Assert.True(slug.transform.position.x > x + 6);
+		run("frames 14");
+		Assert.True(slug == null);
+		Assert.Equal(3, player.m_attackCount);
+		Assert.Equal("10/100", text("MPText"));
+		run("release ButtonB", "frames 30");
+		Assert.Equal(3, player.m_attackCount);
+	}
+
+	[Fact]
+	public void ShotsTakeTheEnemysHpTillItDiesDropsItsCoinAndGivesExp()
+	{
+		data.m_gameMode = 1;
+		enter();
+		EnemyCommonScript e = enemy;
+		run("press ButtonR", "frames 120", "release ButtonR");
+		Assert.Equal(1, e.m_runing);
+		Assert.Equal(e.gameObject, player.m_gunTarget);
+		float x = e.transform.position.x;
+		for (int i = 0; i < 12; i++) { run(i == 0 ? "press ButtonB" : "frames 1"); Debug.Log("DBG e " + e.transform.position + " " + e.m_runing + " " + e.faceT + " " + pos); }
+		Assert.True(e.transform.position.x < x);
+		Assert.True(e.m_hp < e.m_hpMax);
+		Assert.Equal(e.m_hp / e.m_hpMax, find("EnemyHPBar").transform.localScale.x, 3);
+		Assert.Equal("8/100", text("MPText"));
+		until(() => e.m_hp <= 0, 120);
+		Assert.Equal(1, player.m_exp);
+		Assert.Equal(1, count("lgr1(Clone)"));
+		Assert.Contains("text TextToObj: Exp+1", run("screen"));
+		run("frames 200");
+		Assert.Null(find("EnemyA"));
+	}
+
+	[Fact]
+	public void RunningOverCoinsAndAGunFillsTheWalletAndEquipsTheGunFromTheBag()
+	{
+		enter();
+		GameObject defGun = player.m_gun;
+		run("press ButtonR", "frames 110");
+		Assert.Equal("3", text("CoinsText"));
+		Assert.Equal("30", text("ScoreText"));
+		Assert.Equal(0, count("lgr1"));
+		Assert.Null(find("GunA"));
+		Assert.Equal(1, data.getItemCount("GunA", true));
+		Assert.Equal(1, count("UIToolBarButton(Clone)"));
+		Assert.NotEqual(defGun, player.m_gun);
+		Assert.Equal("GunA", player.m_gun.GetComponent<DrawableItemScript>().m_lid);
+		Assert.Equal(defGun, player.m_leftGun);
+	}
+
+	[Fact]
+	public void TheEnemysAttackAndTouchTakeHpTillThePlayerDiesAndTheGameIsOver()
+	{
+		enter();
+		PlayerScript p = player;
 		run("press ButtonR");
-		for (int i = 0; i < 40; i++) {
-			run("frames 10");
-			o.WriteLine(i + " p " + find("Player").transform.position + " hp " + player.m_hp + " e " + (e ? e.transform.position + " run " + e.m_runing + " hp " + e.m_hp + " tgt " + e.m_target : "gone") + " " + text("HPText") + " kill " + player.killedT + " cam " + Camera.main.transform.position + " lvl " + Application.loadedLevelName + " ts " + Time.timeScale + " layer " + LayerMask.LayerToName(find("Player").layer));
-			if (i == 20) run("release ButtonR");
-		}
+		until(() => p.m_hp < 3, 400);
+		Assert.Equal(0.91f, p.m_hp, 3);
+		Assert.Equal("0/10", text("HPText"));
+		Assert.Equal("superPlayer", LayerMask.LayerToName(p.gameObject.layer));
+		run("frames 40");
+		Assert.Equal("player", LayerMask.LayerToName(p.gameObject.layer));
+		until(() => find("Player") == null, 400);
+		Assert.Equal(1, p.killedT);
+		Assert.Equal(0, p.m_hp);
+		Assert.Equal("TilteScene", Application.loadedLevelName);
+		Assert.Equal(1, Time.timeScale);
+		Assert.DoesNotContain("HPText", run("screen"));
+	}
+
+	[Fact]
+	public void ASecondRunStartsWithTheSavedHpMpLevelExpAndGems()
+	{
+		data.m_gameMode = 1;
+		enter();
+		PlayerScript p = player;
+		p.onAddExp(14);
+		p.onAddExp(4);
+		data.putObjByLid("gems", pos);
+		run("press ButtonR", "frames 180", "release ButtonR", "press ButtonB", "frames 90", "release ButtonB", "call Player save");
+		Assert.True(p.m_hp < 10);
+		EngineLoop.Reset();
+		data.m_gameMode = 1;
+		enter();
+		Assert.Equal(p.m_hp, player.m_hp);
+		Assert.Equal(p.m_mp, player.m_mp);
+		Assert.Equal(2, player.m_level);
+		Assert.Equal(5, player.m_exp);
+		Assert.Equal(((int)p.m_hp) + "/10", text("HPText"));
+		Assert.Equal("Lv.2", text("LVText"));
+		Assert.Equal("1", text("GemsText"));
+	}
+
+	[Fact]
+	public void WithLocalSavingTheCoinsTheBagAndTheGunEquippedFromItAreKept()
+	{
+		data.m_useLocSave = true;
+		data.m_gameMode = 1;
+		enter();
+		run("press ButtonR", "frames 110", "release ButtonR", "press ButtonX", "release ButtonX");
+		string lid = player.m_itemGun;
+		Assert.StartsWith("GunA_", lid);
+		run("call Player save");
+		EngineLoop.Reset();
+		data.m_useLocSave = true;
+		data.m_gameMode = 1;
+		enter();
+		Debug.Log("DBG coins " + data.m_coinsCount);
+		Assert.Equal("3", text("CoinsText"));
+		Assert.Equal(1, data.getItemCount("GunA", true));
+		Assert.Equal(lid, player.m_itemGun);
+		Assert.NotEqual(player.m_defGun, player.m_gun);
+	}
+
+	[Fact]
+	public void DamageIsAttackLessDefencePlusEachElementOverItsDefenceAndAHitGivesTheFortyStepsSafe()
+	{
+		enter();
+		PlayerScript p = player;
+		EnemyCommonScript e = enemy;
+		p.m_hp = 10;
+		p.m_def = 0.5f;
+		p.m_fireDef = 1;
+		p.m_iceDef = 5;
+		e.m_atk = 4;
+		e.m_fireAtt = 3;
+		e.m_iceAtt = 2;
+		p.configItemEffect(e);
+		Assert.Equal(6, p.m_hp, 3);
+		p.configItemEffect(null, 1.5f);
+		Assert.Equal(4.5f, p.m_hp, 3);
+		p.onUnattack(e.gameObject, 0, e);
+		Assert.Equal(0.5f, p.m_hp, 3);
+		p.unAtk(3);
+		Assert.Equal(0.5f, p.m_hp, 3);
+		run("frames 40");
+		p.unAtk(0.25f);
+		Assert.Equal(0.25f, p.m_hp, 3);
+		float hp = e.m_hp;
+		e.onUnattack(null, 5);
+		Assert.Equal(hp, e.m_hp);
+		e.m_runing = 1;
+		e.onUnattack(null, 5);
+		Assert.Equal(hp - 5, e.m_hp, 3);
+	}
+
+	[Fact]
+	public void FallingBelowTheGroundKillsOnlyAPlayerInMode0()
+	{
+		enter();
+		PlayerScript p = player;
+		p.m_body.gravityScale = 0;
+		p.transform.position = new Vector3(5, -1, 0);
+		run("frames 2");
+		Assert.Equal(0, p.killedT);
+		p.m_gameMode = 0;
+		run("frames 2");
+		Assert.Equal(1, p.killedT);
+		Assert.Null(find("Player"));
+	}
+
+	[Fact]
+	public void ExpCountsInMode1AndLevelsUpAtTenTimesTheCubeOfTheLevel()
+	{
+		enter();
+		PlayerScript p = player;
+		p.onAddExp(50);
+		Assert.Equal(0, p.m_exp);
+		data.m_gameMode = 1;
+		p.onAddExp(9);
+		Assert.Equal(1, p.m_level);
+		Assert.Equal(9, p.m_exp);
+		p.m_mp = 10;
+		p.onAddExp(100);
+		Assert.Equal(2, p.m_level);
+		Assert.Equal(0, p.m_exp);
+		Assert.Equal(50, p.m_mp, 3);
+		Assert.True(p.m_hp >= p.m_hpMax / 2);
+		Assert.Equal("Lv.2", text("LVText"));
+		p.onAddExp(79);
+		Assert.Equal(2, p.m_level);
+		p.onAddExp(1);
+		Assert.Equal(3, p.m_level);
+	}
+
+	[Theory]
+	[InlineData(0, 1)]
+	[InlineData(1, 5)]
+	[InlineData(2, 1)]
+	[InlineData(3, 1)]
+	[InlineData(4, 1)]
+	[InlineData(5, 1)]
+	[InlineData(6, 1)]
+	[InlineData(8, 8)]
+	public void EachGunPatternMakesItsSlugsAndNoneWithinTheCooldown(int c_type, int c_slugs)
+	{
+		enter();
+		GunScript gun = data.putObjByLid("GunA", new Vector3(30, 8, 0)).GetComponent<GunScript>();
+		gun.m_type = c_type;
+		gun.m_lineCount = 5;
+		gun.m_pA = 8;
+		run("frames 1");
+		gun.fire();
+		Assert.Equal(c_slugs, count("slugA"));
+		gun.fire();
+		Assert.Equal(c_slugs, count("slugA"));
+		run("frames 10");
+		gun.fire();
+		// the laser keeps one beam, which endFire takes away
+		Assert.Equal(c_type == 3 ? 1 : 2 * c_slugs, count("slugA"));
+		gun.endFire();
+		run("frames 1");
+		Assert.Equal(c_type == 3 ? 0 : 2 * c_slugs, count("slugA"));
+	}
+
+	[Fact]
+	public void AGunThatCostsMpFallsBackToTheDefaultGunOnceMpIsGone()
+	{
+		enter();
+		run("press ButtonR", "frames 110", "release ButtonR", "press ButtonB", "frames 1");
+		Assert.Equal("9/100", text("MPText"));
+		player.m_mp = 0.5f;
+		run("frames 10");
+		Assert.Equal(player.m_defGun, player.m_gun);
+		Assert.Equal(0.5f, player.m_mp);
+		Assert.Equal(2, count("slugA"));
+	}
+
+	[Fact]
+	public void TheBagHoldsTwelveAndWhenFullTheGunIsLeftWithANote()
+	{
+		enter();
+		for (int i = 0; i < 11; i++) data.addItem("GunB");
+		Assert.Null(data.isCanAddItem("GunA", 12, null, null, null, 1));
+		data.addItem("lgrOre");
+		Assert.Equal("Your bag is full", data.isCanAddItem("GunA", 12, null, null, null, 1));
+		Assert.Null(data.isCanAddItem("lgrOre", 12, null, null, null, 1));
+		GameObject defGun = player.m_gun;
+		run("press ButtonR", "frames 110");
+		Assert.Equal("3", text("CoinsText"));
+		Assert.NotNull(find("GunA"));
+		Assert.Equal(defGun, player.m_gun);
+		Assert.Equal("Your bag is full", text("UINoteLabel"));
+		Assert.Equal(12, data.m_itemList.Count);
+	}
+
+	[Fact]
+	public void FoodGivesHpAndMpGemsGoToTheWalletAndAGunWaitsWhenKeptOutOfTheBag()
+	{
+		enter();
+		player.m_hp = 1;
+		data.putObjByLid("lgrFood", pos);
+		data.putObjByLid("gems", pos);
+		run("frames 2");
+		Assert.Equal("6/10", text("HPText"));
+		Assert.Equal("30/100", text("MPText"));
+		Assert.Equal("1", text("GemsText"));
+		Assert.Equal(0, data.m_itemList.Count);
+		data.m_dontPutGunToBag = true;
+		GameObject defGun = player.m_gun;
+		run("press ButtonR", "frames 110");
+		Assert.Equal(0, data.m_itemList.Count);
+		Assert.Equal(defGun, player.m_gun);
+		Assert.NotNull(find("GunA"));
 	}
 }
