@@ -216,7 +216,7 @@ public class OnlineTests : GameTest, IDisposable
 		map.putObjectToScene("rewardBox", find("Player").transform.position + new Vector3(1.5f, 0, 0));
 		run("press ButtonR", "frames 30");
 		Assert.Equal(0, Time.timeScale);
-		if (c_taken > 0) until(() => records("_User")[0].Get<int>("coins") == 180);
+		if (c_taken > 0) until(() => records("_User")[0].Get<int>("coins") == 180 && data.m_coinsCount == c_taken);
 		else Thread.Sleep(100);
 		Assert.Equal(200 - c_taken, records("_User")[0].Get<int>("coins"));
 		Assert.Equal(c_taken, data.m_coinsCount);

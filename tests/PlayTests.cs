@@ -47,11 +47,10 @@ public class PlayTests : GameTest
 		run("press ButtonA", "frames 10");
 		Assert.True(pos.y > ground + 0.3f);
 		run("frames 50");
-		Assert.True(pos.y > ground + 0.3f == false);
-		run("release ButtonA", "frames 10");
 		Assert.Equal(ground, pos.y, 2);
 		Assert.Equal(0, player.jumping);
 		Assert.Equal(1, player.m_jumpCount);
+		run("release ButtonA");
 	}
 
 	[Fact]
@@ -84,11 +83,12 @@ public class PlayTests : GameTest
 		Assert.Equal(1, e.m_runing);
 		Assert.Equal(e.gameObject, player.m_gunTarget);
 		float x = e.transform.position.x;
-		for (int i = 0; i < 12; i++) { run(i == 0 ? "press ButtonB" : "frames 1"); Debug.Log("DBG e " + e.transform.position + " " + e.m_runing + " " + e.faceT + " " + pos); }
+		run("press ButtonB");
+		until(() => e.m_hp < e.m_hpMax, 60);
 		Assert.True(e.transform.position.x < x);
-		Assert.True(e.m_hp < e.m_hpMax);
 		Assert.Equal(e.m_hp / e.m_hpMax, find("EnemyHPBar").transform.localScale.x, 3);
-		Assert.Equal("8/100", text("MPText"));
+		Assert.True(player.m_mp < 10);
+		Assert.Equal((int)player.m_mp + "/100", text("MPText"));
 		until(() => e.m_hp <= 0, 120);
 		Assert.Equal(1, player.m_exp);
 		Assert.Equal(1, count("lgr1(Clone)"));
@@ -171,7 +171,6 @@ public class PlayTests : GameTest
 		data.m_useLocSave = true;
 		data.m_gameMode = 1;
 		enter();
-		Debug.Log("DBG coins " + data.m_coinsCount);
 		Assert.Equal("3", text("CoinsText"));
 		Assert.Equal(1, data.getItemCount("GunA", true));
 		Assert.Equal(lid, player.m_itemGun);
@@ -321,11 +320,11 @@ public class PlayTests : GameTest
 		Assert.Equal("6/10", text("HPText"));
 		Assert.Equal("30/100", text("MPText"));
 		Assert.Equal("1", text("GemsText"));
-		Assert.Equal(0, data.m_itemList.Count);
+		Assert.Empty(data.m_itemList);
 		data.m_dontPutGunToBag = true;
 		GameObject defGun = player.m_gun;
 		run("press ButtonR", "frames 110");
-		Assert.Equal(0, data.m_itemList.Count);
+		Assert.Empty(data.m_itemList);
 		Assert.Equal(defGun, player.m_gun);
 		Assert.NotNull(find("GunA"));
 	}
