@@ -60,8 +60,8 @@ public class PlayTests : GameTest
 		Vector3 gun = find("PlayerGun").transform.position;
 		run("press ButtonB", "frames 1");
 		GameObject slug = find("slugA");
-		Assert.Equal(gun.x + 0.25f, slug.transform.position.x, 0);
-		Assert.Equal(gun.y, slug.transform.position.y, 0);
+		Assert.Equal(gun.x + 0.25f, slug.transform.position.x, 0.5f);
+		Assert.Equal(gun.y, slug.transform.position.y, 0.1f);
 		float x = slug.transform.position.x;
 		run("frames 15");
 		Assert.True(slug.transform.position.x > x + 6);
