@@ -14,7 +14,7 @@ namespace LeanCloud
 		static readonly object s_lock = new object();
 
 		internal Dictionary<string, object> m_data = new Dictionary<string, object>();
-		public string ClassName { get; internal set; }
+		internal string ClassName { get; set; }
 		public string ObjectId { get; internal set; }
 
 		internal AVObject() { }
@@ -109,13 +109,11 @@ namespace LeanCloud
 
 	public class AVUser : AVObject
 	{
-		public AVUser() : base("_User") { }
 		public static AVQuery<AVUser> Query { get { return new AVQuery<AVUser>("_User"); } }
 	}
 
 	public class AVInstallation : AVObject
 	{
-		public AVInstallation() : base("_Installation") { }
 		public static AVQuery<AVInstallation> Query { get { return new AVQuery<AVInstallation>("_Installation"); } }
 	}
 

@@ -11,7 +11,7 @@ namespace UnityEngine.Purchasing
 	public enum FakeStoreUIMode { StandardUser }
 	public enum PurchaseProcessingResult { Complete }
 	public enum PurchaseFailureReason { PurchasingUnavailable }
-	public enum InitializationFailureReason { PurchasingUnavailable }
+	public enum InitializationFailureReason { }
 
 	public interface IStoreListener
 	{
@@ -75,8 +75,7 @@ namespace UnityEngine.Purchasing
 
 	public class IDs
 	{
-		internal Dictionary<string, string> m_ids = new Dictionary<string, string>();
-		public void Add(string id, params string[] stores) { foreach (string s in stores) m_ids[s] = id; }
+		public void Add(string id, params string[] stores) { }
 	}
 
 	public class StandardPurchasingModule

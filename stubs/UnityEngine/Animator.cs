@@ -6,7 +6,9 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public float speed = 1;
-		internal Dictionary<string, object> m_params = new Dictionary<string, object> ();
+
+		// No state machine here: the parameters are only kept.
+		internal readonly Dictionary<string, object> m_params = new Dictionary<string, object> ();
 
 		public void SetTrigger (string name) { m_params [name] = true; }
 		public void SetBool (string name, bool value) { m_params [name] = value; }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application, Screen, Time and Debug (engine not available here).
+// Stand-in for Unity's Application, Screen, Time, Debug and the Header attribute (engine not available here).
 using System;
 
 namespace UnityEngine
@@ -59,10 +59,5 @@ namespace UnityEngine
 		public HeaderAttribute (string header)
 		{
 		}
-	}
-
-	[AttributeUsage (AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute
-	{
 	}
 }

@@ -19,7 +19,7 @@ namespace UnityEngine
 			GameObject copy = copyTree (src, null, map);
 			foreach (KeyValuePair<Object, Object> pair in map) {
 				if (pair.Key is Component) {
-					copyFields (pair.Key, pair.Value, pair.Key.GetType (), map, 0);
+					copyFields (pair.Key, pair.Value, pair.Key.GetType (), map);
 				}
 			}
 			copy.name = src.name + "(Clone)";
@@ -49,36 +49,32 @@ namespace UnityEngine
 			return go;
 		}
 
-		// The stand-in's own components copy every field; a script copies its public and [SerializeField] ones, as Unity serializes them.
-		static void copyFields (object c_src, object c_dst, Type c_type, Dictionary<Object, Object> c_map, int c_depth)
+		// The stand-in's own components copy every field; a script copies its public ones, as Unity serializes them.
+		static void copyFields (object c_src, object c_dst, Type c_type, Dictionary<Object, Object> c_map)
 		{
 			for (Type t = c_type; t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType) {
 				bool own = t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsDefined (typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(own || f.IsPublic || f.IsDefined (typeof(SerializeField), false))) {
+					if (f.IsDefined (typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(own || f.IsPublic)) {
 						continue;
 					}
 					if (kind (f.FieldType) != 0) {
-						f.SetValue (c_dst, copyValue (f.GetValue (c_src), c_map, c_depth));
+						f.SetValue (c_dst, copyValue (f.GetValue (c_src), c_map));
 					}
 				}
 			}
 		}
 
-		// 0: not serialized, 1: a value or Object reference, 2: array or List, 3: a [Serializable] class copied deeply.
+		// 0: not serialized, 1: a value or Object reference, 2: array or List.
 		static int kind (Type c_type)
 		{
 			if (c_type.IsValueType || c_type == typeof(string) || typeof(Object).IsAssignableFrom (c_type)) {
 				return 1;
 			}
-			if (c_type.IsArray || (c_type.IsGenericType && c_type.GetGenericTypeDefinition () == typeof(List<>))) {
-				return 2;
-			}
-			bool system = c_type.Namespace != null && c_type.Namespace.StartsWith ("System");
-			return c_type.IsDefined (typeof(SerializableAttribute), false) && !system && !c_type.IsGenericType && !typeof(Delegate).IsAssignableFrom (c_type) ? 3 : 0;
+			return c_type.IsArray || (c_type.IsGenericType && c_type.GetGenericTypeDefinition () == typeof(List<>)) ? 2 : 0;
 		}
 
-		static object copyValue (object c_v, Dictionary<Object, Object> c_map, int c_depth)
+		static object copyValue (object c_v, Dictionary<Object, Object> c_map)
 		{
 			if (c_v == null) {
 				return null;
@@ -89,23 +85,17 @@ namespace UnityEngine
 				return c_map.TryGetValue (o, out mapped) ? mapped : o;
 			}
 			Type t = c_v.GetType ();
-			int k = kind (t);
-			if (k == 2) {
+			if (kind (t) == 2) {
 				IList src = (IList)c_v;
 				IList dst = t.IsArray ? Array.CreateInstance (t.GetElementType (), src.Count) : (IList)Activator.CreateInstance (t);
 				for (int i = 0; i < src.Count; i++) {
-					object v = copyValue (src [i], c_map, c_depth);
+					object v = copyValue (src [i], c_map);
 					if (t.IsArray) {
 						dst [i] = v;
 					} else {
 						dst.Add (v);
 					}
 				}
-				return dst;
-			}
-			if (k == 3 && c_depth < 10) {
-				object dst = Activator.CreateInstance (t, true);
-				copyFields (c_v, dst, t, c_map, c_depth + 1);
 				return dst;
 			}
 			return c_v;

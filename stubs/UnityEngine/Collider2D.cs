@@ -70,23 +70,8 @@ namespace UnityEngine
 		}
 	}
 
+	// No points here: sized to its sprite, as a new collider is.
 	public class PolygonCollider2D : Collider2D
 	{
-		public Vector2[] points;
-
-		internal override void localRect (out Vector2 c_center, out Vector2 c_size)
-		{
-			base.localRect (out c_center, out c_size);
-			if (points == null || points.Length == 0) {
-				return;
-			}
-			Vector2 lo = points [0], hi = points [0];
-			foreach (Vector2 p in points) {
-				lo = new Vector2 (Math.Min (lo.x, p.x), Math.Min (lo.y, p.y));
-				hi = new Vector2 (Math.Max (hi.x, p.x), Math.Max (hi.y, p.y));
-			}
-			c_center = offset + (lo + hi) * 0.5f;
-			c_size = hi - lo;
-		}
 	}
 }

@@ -18,7 +18,5 @@ namespace UnityEngine
 
 		public static Color green { get { return new Color (0, 1, 0, 1); } }
 		internal static Color white { get { return new Color (1, 1, 1, 1); } }
-
-		public override string ToString () { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
 	}
 }

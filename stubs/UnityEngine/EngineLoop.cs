@@ -53,7 +53,7 @@ namespace UnityEngine
 						call (mb, "FixedUpdate", null, false);
 					}
 				});
-				Physics2D.Step (1f / 60f);
+				Physics2D.Step (c_frameTime);
 			}
 			forEachBehaviour (mb => {
 				if (mb.m_started) {
@@ -66,10 +66,11 @@ namespace UnityEngine
 					call ((MonoBehaviour)p.m_target, p.m_name, null, false);
 				}
 			}
+			// A routine goes on the next frame, whatever it yields (a WWW is done at once).
 			foreach (Coroutine co in s_routines.ToArray ()) {
 				if (!co.m_owner || !co.m_owner.gameObject.activeInHierarchy) {
 					s_routines.Remove (co);
-				} else if (co.m_frame < s_frame && (!(co.m_wait is WWW) || ((WWW)co.m_wait).isDone)) {
+				} else if (co.m_frame < s_frame) {
 					resume (co);
 				}
 			}
@@ -184,6 +185,7 @@ namespace UnityEngine
 			return true;
 		}
 
+		// Also used for the physics messages (OnTriggerEnter2D, ...); as in Unity, disabled behaviours get them too.
 		internal static bool send (GameObject c_obj, string c_name, object c_arg, bool c_hasArg)
 		{
 			bool found = false;
@@ -193,12 +195,6 @@ namespace UnityEngine
 				}
 			}
 			return found;
-		}
-
-		// Physics messages (OnTriggerEnter2D, ...) for the stand-in's physics; as in Unity, disabled behaviours get them too.
-		internal static void sendMessage (GameObject c_obj, string c_name, object c_arg)
-		{
-			send (c_obj, c_name, c_arg, true);
 		}
 
 		internal static void awakeTree (GameObject c_obj)
@@ -245,7 +241,6 @@ namespace UnityEngine
 			} catch (Exception e) {
 				Debug.Log (e);
 			}
-			c_co.m_wait = more ? c_co.m_routine.Current : null;
 			if (!more) {
 				s_routines.Remove (c_co);
 			}

@@ -24,7 +24,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_owner;
 		internal IEnumerator m_routine;
-		internal object m_wait;
 		internal int m_frame;
 	}
 }

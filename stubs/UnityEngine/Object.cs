@@ -44,7 +44,6 @@ namespace UnityEngine
 
 		public override bool Equals (object o) { return o is Object && this == (Object)o; }
 		public override int GetHashCode () { return base.GetHashCode (); }
-		public override string ToString () { return name; }
 
 		public static T Instantiate<T> (T original) where T : Object
 		{

@@ -1,6 +1,5 @@
 // Stand-in for Unity's prefab assets (engine not available here): builds a prefab from the JSON format in DESIGN.md.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
@@ -42,7 +41,7 @@ namespace UnityEngine
 				go.tag = v.GetString ();
 			}
 			if (c_e.TryGetProperty ("layer", out v)) {
-				go.layer = v.ValueKind == JsonValueKind.Number ? v.GetInt32 () : LayerMask.NameToLayer (v.GetString ());
+				go.layer = LayerMask.NameToLayer (v.GetString ());
 			}
 			if (c_e.TryGetProperty ("active", out v)) {
 				go.m_activeSelf = v.GetBoolean ();
@@ -124,19 +123,13 @@ namespace UnityEngine
 
 		static object convert (JsonElement c_v, Type c_type, GameObject c_root)
 		{
-			if (c_v.ValueKind == JsonValueKind.Null) {
-				return null;
-			}
 			if (c_type == typeof(string)) {
-				return c_v.ValueKind == JsonValueKind.String ? c_v.GetString () : c_v.GetRawText ();
+				return c_v.GetString ();
 			}
 			if (c_type == typeof(bool)) {
 				return c_v.GetBoolean ();
 			}
-			if (c_type.IsEnum) {
-				return c_v.ValueKind == JsonValueKind.Number ? Enum.ToObject (c_type, c_v.GetInt32 ()) : Enum.Parse (c_type, c_v.GetString ());
-			}
-			if (c_type.IsPrimitive || c_type == typeof(decimal)) {
+			if (c_type.IsPrimitive) {
 				return Convert.ChangeType (c_v.GetDouble (), c_type, CultureInfo.InvariantCulture);
 			}
 			if (c_type == typeof(Vector2) || c_type == typeof(Vector3) || c_type == typeof(Color)) {
@@ -149,19 +142,6 @@ namespace UnityEngine
 					return new Vector2 (n [0], n [1]);
 				}
 				return c_type == typeof(Vector3) ? (object)new Vector3 (n [0], n [1], n [2]) : new Color (n [0], n [1], n [2], n [3]);
-			}
-			if (c_type.IsArray || (c_type.IsGenericType && c_type.GetGenericTypeDefinition () == typeof(List<>))) {
-				Type et = c_type.IsArray ? c_type.GetElementType () : c_type.GetGenericArguments () [0];
-				IList list = (IList)Activator.CreateInstance (typeof(List<>).MakeGenericType (et));
-				foreach (JsonElement e in c_v.EnumerateArray ()) {
-					list.Add (convert (e, et, c_root));
-				}
-				if (!c_type.IsArray) {
-					return list;
-				}
-				Array arr = Array.CreateInstance (et, list.Count);
-				list.CopyTo (arr, 0);
-				return arr;
 			}
 			if (typeof(Object).IsAssignableFrom (c_type)) {
 				string s = c_v.GetString ();

@@ -139,32 +139,67 @@ namespace UnityEngine
 			c_s.Write (b, 0, b.Length);
 		}
 
-		// Only the size is read from the PNG header; the pixels read blank (white).
+		static int getInt (byte[] c_b, int c_at)
+		{
+			return (c_b [c_at] << 24) | (c_b [c_at + 1] << 16) | (c_b [c_at + 2] << 8) | c_b [c_at + 3];
+		}
+
+		// Reads the size and, of an 8-bit RGBA PNG (the game's images, EncodeToPNG's), the pixels; other kinds read blank (white).
 		public bool LoadImage (byte[] data)
 		{
-			if (data == null || data.Length < 24 || data [1] != 'P' || data [2] != 'N' || data [3] != 'G') {
+			if (data == null || data.Length < 29 || data [1] != 'P' || data [2] != 'N' || data [3] != 'G') {
 				return false;
 			}
-			m_width = (data [16] << 24) | (data [17] << 16) | (data [18] << 8) | data [19];
-			m_height = (data [20] << 24) | (data [21] << 16) | (data [22] << 8) | data [23];
+			m_width = getInt (data, 16);
+			m_height = getInt (data, 20);
 			m_pixels = null;
+			if (data [24] != 8 || data [25] != 6 || data [28] != 0) {
+				return true;
+			}
+			MemoryStream idat = new MemoryStream ();
+			for (int at = 8; at + 8 <= data.Length; at += getInt (data, at) + 12) {
+				if (Encoding.ASCII.GetString (data, at + 4, 4) == "IDAT") {
+					idat.Write (data, at + 8, getInt (data, at));
+				}
+			}
+			idat.Position = 0;
+			int stride = m_width * 4;
+			byte[] raw = new byte[stride * m_height], cur = new byte[stride], prev = new byte[stride];
+			using (ZLibStream z = new ZLibStream (idat, CompressionMode.Decompress)) {
+				for (int y = 0; y < m_height; y++) {
+					int f = z.ReadByte ();
+					z.ReadExactly (cur, 0, stride);
+					for (int i = 0; i < stride; i++) {
+						int a = i >= 4 ? cur [i - 4] : 0, b = prev [i], c = i >= 4 ? prev [i - 4] : 0;
+						cur [i] += (byte)(f == 1 ? a : f == 2 ? b : f == 3 ? (a + b) / 2 : f == 4 ? paeth (a, b, c) : 0);
+					}
+					Array.Copy (cur, 0, raw, (m_height - 1 - y) * stride, stride);
+					byte[] t = prev;
+					prev = cur;
+					cur = t;
+				}
+			}
+			LoadRawTextureData (raw);
 			return true;
+		}
+
+		static int paeth (int a, int b, int c)
+		{
+			int p = a + b - c, pa = Math.Abs (p - a), pb = Math.Abs (p - b), pc = Math.Abs (p - c);
+			return pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
 		}
 	}
 
 	public sealed class Sprite : Object
 	{
-		internal Texture2D m_texture;
 		internal Rect m_rect;
-		internal Vector2 m_pivot;
 		internal float m_pixelsPerUnit = 100;
 
+		// The pivot is always the centre here, as the game's callers give it.
 		public static Sprite Create (Texture2D texture, Rect rect, Vector2 pivot)
 		{
 			Sprite s = new Sprite ();
-			s.m_texture = texture;
 			s.m_rect = rect;
-			s.m_pivot = pivot;
 			s.name = texture == null ? "" : texture.name;
 			return s;
 		}
@@ -174,9 +209,7 @@ namespace UnityEngine
 
 	public enum FilterMode
 	{
-		Point,
-		Bilinear,
-		Trilinear
+		Point
 	}
 
 	public enum TextureFormat

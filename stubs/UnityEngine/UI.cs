@@ -19,11 +19,7 @@ namespace UnityEngine.UI
 		public string text = "";
 	}
 
-	public class Selectable : UIBehaviour
-	{
-	}
-
-	public class Button : Selectable
+	public class Button : UIBehaviour
 	{
 		public class ButtonClickedEvent : UnityEvent
 		{

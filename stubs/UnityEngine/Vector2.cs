@@ -31,6 +31,5 @@ namespace UnityEngine
 
 		public override bool Equals (object o) { return o is Vector2 && this == (Vector2)o; }
 		public override int GetHashCode () { return x.GetHashCode () ^ (y.GetHashCode () << 2); }
-		public override string ToString () { return "(" + x.ToString ("F2") + ", " + y.ToString ("F2") + ")"; }
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's WWW (engine not available here): "file://" URLs are read at once; there is no network.
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -24,8 +23,6 @@ namespace UnityEngine
 
 		public string url { get { return m_url; } }
 		public byte[] bytes { get { return m_bytes; } }
-		public string text { get { return Encoding.UTF8.GetString (m_bytes); } }
 		public string error { get { return m_error; } }
-		public bool isDone { get { return true; } }
 	}
 }
