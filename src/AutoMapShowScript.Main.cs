@@ -76,7 +76,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 
 	public float getScreenWidthInGame()
 	{
-		return Camera.main.orthographicSize*2.0f*Screen.width/Screen.height;
+		return GDataClassScript.Instance.getScreenWidthInGame();
 	}
 
 	public float screenXtoGame(float c_x)

@@ -1,20 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Counts the live enemies that carry it: each one counts when it starts and stops counting when
-/// it dies.
+/// A dying enemy calls removeFromManager; nothing here keeps count of live enemies.
 /// </summary>
 public class EnemyManagerCScript : MonoBehaviour
 {
-	public static int m_count;
-
-	void Start ()
-	{
-		m_count++;
-	}
-
 	public void removeFromManager ()
 	{
-		m_count--;
 	}
 }

@@ -10,17 +10,17 @@ using LeanCloud;
 /// </summary>
 public class GDataClassScript : MonoBehaviour
 {
-	static GDataClassScript s_instance;
+	static GDataClassScript m_instance;
 
 	public static GDataClassScript Instance {
 		get {
-			if (s_instance == null) {
+			if (m_instance == null) {
 				GameObject obj = new GameObject();
 				obj.name = "GData";
 				DontDestroyOnLoad(obj);
-				s_instance = obj.AddComponent<GDataClassScript>();
+				m_instance = obj.AddComponent<GDataClassScript>();
 			}
-			return s_instance;
+			return m_instance;
 		}
 	}
 
@@ -68,7 +68,7 @@ public class GDataClassScript : MonoBehaviour
 	public List<Dictionary<string, string>> m_sceneItemList = new List<Dictionary<string, string>>();
 	Dictionary<string, GameObject> m_itemObjs = new Dictionary<string, GameObject>();
 
-	void Awake () {
+	void Awake(){
 		// The scripts play these without a null check.
 		m_commonUnAtkSound = gameObject.AddComponent<AudioSource>();
 		m_levelUpSound = gameObject.AddComponent<AudioSource>();
@@ -134,11 +134,8 @@ public class GDataClassScript : MonoBehaviour
 			return;
 		}
 		m_noteLabel.SetActive(true);
-		foreach (Image im in m_noteLabel.GetComponentsInChildren<Image>()) {
-			im.color = new Color(im.color.r, im.color.g, im.color.b, 1);
-		}
-		foreach (Text tt in m_noteLabel.GetComponentsInChildren<Text>()) {
-			tt.color = new Color(tt.color.r, tt.color.g, tt.color.b, 1);
+		foreach (Graphic g in m_noteLabel.GetComponentsInChildren<Graphic>()) {
+			g.color = new Color(g.color.r, g.color.g, g.color.b, 1);
 		}
 		m_noteLabel.GetComponentInChildren<Text>().text = getStr(c_text);
 		AutoHideUIScript ah = m_noteLabel.GetComponent<AutoHideUIScript>();

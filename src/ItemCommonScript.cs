@@ -209,9 +209,9 @@ public class ItemCommonScript : MonoBehaviour {
 		return false;
 	}
 
-	public void showUnatkEffect(Vector3 pos) {
+	public void showUnatkEffect(Vector3 c_pos) {
 		if (m_destroyEffect) {
-			Instantiate(m_destroyEffect, new Vector3(pos.x, pos.y, -1), transform.rotation);
+			Instantiate(m_destroyEffect, new Vector3(c_pos.x, c_pos.y, -1), transform.rotation);
 		}
 	}
 

@@ -8,28 +8,28 @@ using LitJson;
 /// </summary>
 public class ResManagerScript : MonoBehaviour
 {
-	static JsonData s_resList;
-	static Dictionary<string, int> s_indexs;
+	static JsonData m_resList;
+	static Dictionary<string, int> m_indexs;
 
 	public void loadRes(){
 		loadCatalog();
 	}
 
 	static void loadCatalog(){
-		if (s_resList != null) {
+		if (m_resList != null) {
 			return;
 		}
-		s_resList = JsonMapper.ToObject(((TextAsset)Resources.Load("resCatalog")).text);
-		s_indexs = new Dictionary<string, int>();
-		for (int i=0; i<s_resList.Count; i++) {
-			s_indexs[(string)s_resList[i]["lid"]] = i;
+		m_resList = JsonMapper.ToObject(((TextAsset)Resources.Load("resCatalog")).text);
+		m_indexs = new Dictionary<string, int>();
+		for (int i=0; i<m_resList.Count; i++) {
+			m_indexs[(string)m_resList[i]["lid"]] = i;
 		}
 	}
 
 	static int indexOf(string c_lid){
 		loadCatalog();
 		int index;
-		if (c_lid != null && s_indexs.TryGetValue(c_lid, out index)) {
+		if (c_lid != null && m_indexs.TryGetValue(c_lid, out index)) {
 			return index;
 		}
 		return -1;
@@ -37,7 +37,7 @@ public class ResManagerScript : MonoBehaviour
 
 	static JsonData getEntry(string c_lid){
 		int index = indexOf(c_lid);
-		return index < 0 ? null : s_resList[index];
+		return index < 0 ? null : m_resList[index];
 	}
 
 	static GameObject getPrefab(string c_lid){
@@ -78,7 +78,7 @@ public class ResManagerScript : MonoBehaviour
 	List<string> getLidsByTheme(string c_theme, string c_kind, string c_color){
 		loadCatalog();
 		List<string> lids = new List<string>();
-		foreach (JsonData entry in s_resList) {
+		foreach (JsonData entry in m_resList) {
 			string theme = (string)entry["theme"];
 			string color = (string)entry["color"];
 			if ((string)entry["kind"] == c_kind && (theme == "" || theme == c_theme) && (color == "" || color == c_color)) {
@@ -105,10 +105,10 @@ public class ResManagerScript : MonoBehaviour
 	// A key of the entry's info, or null.
 	public JsonData getJson(int c_index, string c_key){
 		loadCatalog();
-		if (c_index < 0 || c_index >= s_resList.Count) {
+		if (c_index < 0 || c_index >= m_resList.Count) {
 			return null;
 		}
-		JsonData info = s_resList[c_index]["info"];
+		JsonData info = m_resList[c_index]["info"];
 		return info.ContainsKey(c_key) ? info[c_key] : null;
 	}
 
