@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -33,6 +35,7 @@ public abstract class GameTest : IDisposable
 	}
 
 	protected static GameObject find(string c_name) { return GameObject.Find(c_name); }
+	protected static List<GameObject> all(string c_name) { return EngineLoop.AllObjects().Where(o => o.name == c_name && o.activeInHierarchy).ToList(); }
 	protected static PlayerScript player { get { return GameObject.Find("Player").GetComponent<PlayerScript>(); } }
 	protected static AutoMapShowScript map { get { return GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>(); } }
 	protected static GDataClassScript data { get { return GDataClassScript.Instance; } }

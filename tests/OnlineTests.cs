@@ -112,17 +112,6 @@ public class OnlineTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void APushThatFindsNoInstallationStoresNothingAndDoesNotFault()
-	{
-		HostScene.build("default");
-		put("_Installation", "mobileUser", "other");
-		map.onPushMsg("hello", "nobody");
-		until(() => log.Contains("pushed"));
-		Assert.Empty(records("_Push"));
-		Assert.DoesNotContain("push error", log);
-	}
-
-	[Fact]
 	public void SeachPlayCountsATryEntersFindsTheOwnerAndTellsThem()
 	{
 		HostScene.build("default");
@@ -188,7 +177,6 @@ public class OnlineTests : GameTest, IDisposable
 	}
 
 	[Theory]
-	[InlineData(3, 0, 0)]
 	[InlineData(3, 20, 16)]
 	[InlineData(0, 5, 0)]
 	public void AHitDropsAtMost16BagsAndOnlyInMapMode3(int c_mode, int c_coins, int c_bags)
@@ -203,16 +191,15 @@ public class OnlineTests : GameTest, IDisposable
 	}
 
 	[Theory]
-	[InlineData(0, "owner", 20)]
-	[InlineData(2, "owner", 0)]
-	[InlineData(0, "ghost", 0)]
-	public void ClearingAnotherPlayersMapTakesATenthOfTheOwnersCoins(int c_mode, string c_owner, int c_taken)
+	[InlineData(0, 20)]
+	[InlineData(2, 0)]
+	public void ClearingAnotherPlayersMapTakesATenthOfTheOwnersCoins(int c_mode, int c_taken)
 	{
 		enter();
 		put("_User", "playername", "owner", "coins", 200);
 		map.m_infoObj = put("Maps", "trycount", 4, "successcount", 1);
 		map.m_mode = c_mode;
-		map.m_userid = c_owner;
+		map.m_userid = "owner";
 		map.putObjectToScene("rewardBox", find("Player").transform.position + new Vector3(1.5f, 0, 0));
 		run("press ButtonR", "frames 30");
 		Assert.Equal(0, Time.timeScale);

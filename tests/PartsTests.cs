@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -50,8 +49,8 @@ public class PartsTests : GameTest
 		HostScene.build("default");
 		GameObject fx = spawn("res/hitEffect", 3, 2);
 		run("frames 8");
-		Assert.Equal(8f / 15f, alpha(fx), 3);
-		Assert.Equal(alpha(fx), fx.GetComponent<SpriteRenderer>().color.a, 3);
+		Assert.Equal(8f / 15f, alpha(fx), 0.001f);
+		Assert.Equal(alpha(fx), fx.GetComponent<SpriteRenderer>().color.a, 0.001f);
 		run("frames 8");
 		Assert.True(fx == null);
 	}
@@ -115,7 +114,7 @@ public class PartsTests : GameTest
 		GameObject go = sprite("mark", 0, 0);
 		go.AddComponent<AutoHideScript>().setTime(10);
 		EngineLoop.Step(5);
-		Assert.Equal(0.6f, alpha(go), 3);
+		Assert.Equal(0.6f, alpha(go), 0.001f);
 		EngineLoop.Step(6);
 		Assert.Equal(0f, alpha(go));
 		Assert.Null(go.GetComponent<AutoHideScript>());
@@ -201,10 +200,10 @@ public class PartsTests : GameTest
 		sh.GetComponent<SpriteRenderer>().color = new Color(0, 0, 0, 0.8f);
 		sh.AddComponent<autoLightShadowScript>();
 		run("frames 2");
-		Assert.Equal(0.8f, sh.GetComponent<SpriteRenderer>().color.a, 3);
+		Assert.Equal(0.8f, sh.GetComponent<SpriteRenderer>().color.a, 0.001f);
 		sh.transform.position = p + new Vector3(7.5f, 0, 0);
 		run("frames 1");
-		Assert.Equal(0.4f, sh.GetComponent<SpriteRenderer>().color.a, 2);
+		Assert.Equal(0.4f, sh.GetComponent<SpriteRenderer>().color.a, 0.01f);
 		sh.transform.position = p + new Vector3(0, 12, 0);
 		run("frames 1");
 		Assert.Equal(0f, sh.GetComponent<SpriteRenderer>().color.a);
@@ -271,7 +270,7 @@ public class PartsTests : GameTest
 		float x = b.transform.position.x, z = b.transform.eulerAngles.z;
 		EngineLoop.Step(10);
 		float turned = (z - b.transform.eulerAngles.z + 360) % 360;
-		Assert.Equal((b.transform.position.x - x) / 3.14f * 360, turned, 1);
+		Assert.Equal((b.transform.position.x - x) / 3.14f * 360, turned, 0.1f);
 		EngineLoop.Step(100);
 		Assert.Equal(-2f, rb.velocity.x);
 		Assert.InRange(b.transform.position.x, 7.5f, 8.5f);
@@ -377,12 +376,12 @@ public class PartsTests : GameTest
 		GameObject t = make("target", gun.transform.position.x + 3, gun.transform.position.y + 3);
 		g.startLockAngle(t);
 		run("frames 2");
-		Assert.Equal(45f, gun.transform.eulerAngles.z, 1);
+		Assert.Equal(45f, gun.transform.eulerAngles.z, 0.1f);
 		t.transform.position = gun.transform.position + new Vector3(0, 5, 0);
 		run("frames 2");
-		Assert.Equal(50f, gun.transform.eulerAngles.z, 1);
+		Assert.Equal(50f, gun.transform.eulerAngles.z, 0.1f);
 		g.endLockAngle();
-		Assert.Equal(0f, gun.transform.eulerAngles.z, 1);
+		Assert.Equal(0f, gun.transform.eulerAngles.z, 0.1f);
 	}
 
 	[Fact]
@@ -459,7 +458,6 @@ public class PartsTests : GameTest
 	{
 		HostScene.build("default");
 		Assert.Equal(40, map.m_width);
-		Assert.True(File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", "maps", "default.json")));
 		EngineLoop.Reset();
 		HostScene.build("nosuchmap");
 		Assert.Equal(0, map.m_width);

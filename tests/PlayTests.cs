@@ -1,11 +1,9 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // Playing a level (issue 6): the seven jobs from the start as the host joins them, then the rules they rest on.
 public class PlayTests : GameTest
 {
-	static int count(string c_name) { return EngineLoop.AllObjects().Count(g => g.name == c_name && g.activeInHierarchy); }
 	static Vector3 pos { get { return find("Player").transform.position; } }
 	static EnemyCommonScript enemy { get { return find("EnemyA").GetComponent<EnemyCommonScript>(); } }
 
@@ -25,8 +23,8 @@ public class PlayTests : GameTest
 		Assert.Equal("Lv.1", text("LVText"));
 		run("press ButtonR", "frames 30");
 		Assert.True(pos.x > 5);
-		Assert.Equal(pos.x, Camera.main.transform.position.x, 3);
-		Assert.Equal(pos.y, Camera.main.transform.position.y, 3);
+		Assert.Equal(pos.x, Camera.main.transform.position.x, 0.001f);
+		Assert.Equal(pos.y, Camera.main.transform.position.y, 0.001f);
 	}
 
 	[Fact]
@@ -47,7 +45,7 @@ public class PlayTests : GameTest
 		run("press ButtonA", "frames 10");
 		Assert.True(pos.y > ground + 0.3f);
 		run("frames 50");
-		Assert.Equal(ground, pos.y, 2);
+		Assert.Equal(ground, pos.y, 0.01f);
 		Assert.Equal(0, player.jumping);
 		Assert.Equal(1, player.m_jumpCount);
 		run("release ButtonA");
@@ -86,12 +84,12 @@ public class PlayTests : GameTest
 		run("press ButtonB");
 		until(() => e.m_hp < e.m_hpMax, 60);
 		Assert.True(e.transform.position.x < x);
-		Assert.Equal(e.m_hp / e.m_hpMax, find("EnemyHPBar").transform.localScale.x, 3);
+		Assert.Equal(e.m_hp / e.m_hpMax, find("EnemyHPBar").transform.localScale.x, 0.001f);
 		Assert.True(player.m_mp < 10);
 		Assert.Equal((int)player.m_mp + "/100", text("MPText"));
 		until(() => e.m_hp <= 0, 120);
 		Assert.Equal(1, player.m_exp);
-		Assert.Equal(1, count("lgr1(Clone)"));
+		Assert.Single(all("lgr1(Clone)"));
 		Assert.Contains("text TextToObj: Exp+1", run("screen"));
 		run("frames 200");
 		Assert.Null(find("EnemyA"));
@@ -105,10 +103,10 @@ public class PlayTests : GameTest
 		run("press ButtonR", "frames 110");
 		Assert.Equal("3", text("CoinsText"));
 		Assert.Equal("30", text("ScoreText"));
-		Assert.Equal(0, count("lgr1"));
+		Assert.Empty(all("lgr1"));
 		Assert.Null(find("GunA"));
 		Assert.Equal(1, data.getItemCount("GunA", true));
-		Assert.Equal(1, count("UIToolBarButton(Clone)"));
+		Assert.Single(all("UIToolBarButton(Clone)"));
 		Assert.NotEqual(defGun, player.m_gun);
 		Assert.Equal("GunA", player.m_gun.GetComponent<DrawableItemScript>().m_lid);
 		Assert.Equal(defGun, player.m_leftGun);
@@ -121,7 +119,7 @@ public class PlayTests : GameTest
 		PlayerScript p = player;
 		run("press ButtonR");
 		until(() => p.m_hp < 3, 400);
-		Assert.Equal(0.91f, p.m_hp, 3);
+		Assert.Equal(0.91f, p.m_hp, 0.001f);
 		Assert.Equal("0/10", text("HPText"));
 		Assert.Equal("superPlayer", LayerMask.LayerToName(p.gameObject.layer));
 		run("frames 40");
@@ -191,22 +189,22 @@ public class PlayTests : GameTest
 		e.m_fireAtt = 3;
 		e.m_iceAtt = 2;
 		p.configItemEffect(e);
-		Assert.Equal(6, p.m_hp, 3);
+		Assert.Equal(6, p.m_hp, 0.001f);
 		p.configItemEffect(null, 1.5f);
-		Assert.Equal(4.5f, p.m_hp, 3);
+		Assert.Equal(4.5f, p.m_hp, 0.001f);
 		p.onUnattack(e.gameObject, 0, e);
-		Assert.Equal(0.5f, p.m_hp, 3);
+		Assert.Equal(0.5f, p.m_hp, 0.001f);
 		p.unAtk(3);
-		Assert.Equal(0.5f, p.m_hp, 3);
+		Assert.Equal(0.5f, p.m_hp, 0.001f);
 		run("frames 40");
 		p.unAtk(0.25f);
-		Assert.Equal(0.25f, p.m_hp, 3);
+		Assert.Equal(0.25f, p.m_hp, 0.001f);
 		float hp = e.m_hp;
 		e.onUnattack(null, 5);
 		Assert.Equal(hp, e.m_hp);
 		e.m_runing = 1;
 		e.onUnattack(null, 5);
-		Assert.Equal(hp - 5, e.m_hp, 3);
+		Assert.Equal(hp - 5, e.m_hp, 0.001f);
 	}
 
 	[Fact]
@@ -239,7 +237,7 @@ public class PlayTests : GameTest
 		p.onAddExp(100);
 		Assert.Equal(2, p.m_level);
 		Assert.Equal(0, p.m_exp);
-		Assert.Equal(50, p.m_mp, 3);
+		Assert.Equal(50, p.m_mp, 0.001f);
 		Assert.True(p.m_hp >= p.m_hpMax / 2);
 		Assert.Equal("Lv.2", text("LVText"));
 		p.onAddExp(79);
@@ -266,16 +264,16 @@ public class PlayTests : GameTest
 		gun.m_pA = 8;
 		run("frames 1");
 		gun.fire();
-		Assert.Equal(c_slugs, count("slugA"));
+		Assert.Equal(c_slugs, all("slugA").Count);
 		gun.fire();
-		Assert.Equal(c_slugs, count("slugA"));
+		Assert.Equal(c_slugs, all("slugA").Count);
 		run("frames 10");
 		gun.fire();
 		// the laser keeps one beam, which endFire takes away
-		Assert.Equal(c_type == 3 ? 1 : 2 * c_slugs, count("slugA"));
+		Assert.Equal(c_type == 3 ? 1 : 2 * c_slugs, all("slugA").Count);
 		gun.endFire();
 		run("frames 1");
-		Assert.Equal(c_type == 3 ? 0 : 2 * c_slugs, count("slugA"));
+		Assert.Equal(c_type == 3 ? 0 : 2 * c_slugs, all("slugA").Count);
 	}
 
 	[Fact]
@@ -288,7 +286,7 @@ public class PlayTests : GameTest
 		run("frames 10");
 		Assert.Equal(player.m_defGun, player.m_gun);
 		Assert.Equal(0.5f, player.m_mp);
-		Assert.Equal(2, count("slugA"));
+		Assert.Equal(2, all("slugA").Count);
 	}
 
 	[Fact]

@@ -19,7 +19,6 @@ public class ShopTests : GameTest
 		return w.ToString();
 	}
 
-	static List<GameObject> all(string c_name) { return EngineLoop.AllObjects().Where(o => o.name == c_name && o.activeInHierarchy).ToList(); }
 	static List<GameObject> cells() { return all("UIShopButton(Clone)"); }
 	static shopButtonScript cell(int c_i) { return cells()[c_i].GetComponent<shopButtonScript>(); }
 	static ShopScript shop { get { return find("Shop").GetComponent<ShopScript>(); } }
@@ -202,7 +201,7 @@ public class ShopTests : GameTest
 		Assert.Equal(0, data.getItemCount("lgrbonfires", true));
 		GameObject fire = find("lgrbonfires");
 		Assert.Equal(4, fire.transform.position.x);
-		Assert.Equal(find("Player").transform.position.y, fire.transform.position.y, 0);
+		Assert.Equal(find("Player").transform.position.y, fire.transform.position.y, 0.1f);
 		Assert.Same(fire.GetComponent<DrawableItemScript>(), map.getTiledInfo(4, 1));
 		Assert.Null(find("UIItemListDlg(Clone)"));
 	}
@@ -287,8 +286,8 @@ public class ShopTests : GameTest
 		sign.transform.position += new Vector3(0.3f, 0, 0);
 		run("frames 2");
 		RectTransform rt = link.GetComponent<RectTransform>();
-		Assert.Equal(data.gameXtoScreen1080(sign.transform.position.x), rt.anchoredPosition.x, 2);
-		Assert.Equal(data.gameYtoScreen1080(sign.transform.position.y + 2), rt.anchoredPosition.y, 2);
+		Assert.Equal(data.gameXtoScreen1080(sign.transform.position.x), rt.anchoredPosition.x, 0.01f);
+		Assert.Equal(data.gameYtoScreen1080(sign.transform.position.y + 2), rt.anchoredPosition.y, 0.01f);
 		sign.transform.position += new Vector3(10, 0, 0);
 		run("frames 2");
 		Assert.Null(find("UITextDlgTiled(Clone)"));

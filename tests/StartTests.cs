@@ -16,11 +16,11 @@ public class StartTests : GameTest
 		Assert.Contains("text GemsText: 0", screen);
 		Vector3 ship = find("Ship").transform.position;
 		Vector3 p = find("Player").transform.position;
-		Assert.Equal(ship.x, p.x, 1);
+		Assert.Equal(ship.x, p.x, 0.1f);
 		Assert.Contains("sprite Player ", screen);
 		float y = p.y;
 		run("frames 30");
-		Assert.Equal(y, find("Player").transform.position.y, 2);
+		Assert.Equal(y, find("Player").transform.position.y, 0.01f);
 	}
 
 	[Fact]
