@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -39,6 +40,18 @@ public static class HostScene
 		{
 			Input.SetKeyHeld((KeyCode)Enum.Parse(typeof(KeyCode),w[1]),w[2]=="down");
 		}
+		else if(w[0]=="set" && w.Length==4)
+		{
+			GameObject obj=GameObject.Find(w[1]);
+			if(obj==null)
+			{
+				c_out.WriteLine("no object: "+w[1]);
+			}
+			else if(!set(obj,w[2],w[3]))
+			{
+				c_out.WriteLine("can't set: "+w[1]+" "+w[2]+" "+w[3]);
+			}
+		}
 		else if(w[0]=="screen" && w.Length==1)
 		{
 			screen(c_out);
@@ -71,6 +84,28 @@ public static class HostScene
 		{
 			c_out.WriteLine("unknown command: "+c_line);
 		}
+	}
+
+	// as Unity's inspector or an earlier scene would: a public number, bool or string field of a script on c_obj
+	static bool set(GameObject c_obj,string c_field,string c_value)
+	{
+		foreach(MonoBehaviour mb in c_obj.GetComponents<MonoBehaviour>())
+		{
+			FieldInfo f=mb.GetType().GetField(c_field);
+			if(f!=null && (f.FieldType.IsPrimitive || f.FieldType==typeof(string)))
+			{
+				try
+				{
+					f.SetValue(mb,Convert.ChangeType(c_value,f.FieldType,CultureInfo.InvariantCulture));
+					return true;
+				}
+				catch(Exception e) when(e is FormatException || e is OverflowException)
+				{
+					return false;
+				}
+			}
+		}
+		return false;
 	}
 
 	static void screen(TextWriter c_out)

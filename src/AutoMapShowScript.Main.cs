@@ -107,6 +107,12 @@ public partial class AutoMapShowScript : MonoBehaviour
 		m_tiledHeight=map["tiledHeight"].IsDouble?(float)(double)map["tiledHeight"]:(int)map["tiledHeight"];
 		m_mapTheme=(string)map["theme"];
 		m_mapColor=(string)map["color"];
+		// what event 108 reports: the map's name, its first and its last tile
+		GDataClassScript.Instance.m_curMap=Path.GetFileNameWithoutExtension(c_filePath);
+		GDataClassScript.Instance.m_mapStartX=0;
+		GDataClassScript.Instance.m_mapStartY=0;
+		GDataClassScript.Instance.m_mapEndX=m_width-1;
+		GDataClassScript.Instance.m_mapEndY=m_height-1;
 		m_tiled=new List<DrawableItemScript>[m_width,m_height];
 		for(int x=0;x<m_width;x++)
 		{
