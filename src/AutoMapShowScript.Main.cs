@@ -1,6 +1,8 @@
 using System.IO;
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using LeanCloud;
 
 // The main part of AutoMapShowScript: loads the map that the scene config names, shows it and keeps its tiles.
@@ -132,10 +134,42 @@ public partial class AutoMapShowScript : MonoBehaviour
 				moveItemOnTiled(obj,x,y);
 			}
 		}
+		StartCoroutine(loadMapRecord(GDataClassScript.Instance.m_curMap));
 		// set by the scene that sent the player here (PlayerScript.onUseReward)
 		if(m_sceneConfig && m_sceneConfig.m_command=="gameMode")
 		{
 			gotoGameMode();
+		}
+	}
+
+	// What the search screen finds of another player's map: its record in Maps, whose owner is the player to tell
+	// and to take coins from, and the coins that MapItems keeps on it (saveMapItems), each tied to its record.
+	IEnumerator loadMapRecord(string c_mapid)
+	{
+		Task<IEnumerable<AVObject>> maps=new AVQuery<AVObject>("Maps").WhereEqualTo("mapid",c_mapid).FindAsync();
+		while(!maps.IsCompleted)yield return null;
+		if(maps.IsFaulted)yield break;
+		foreach(AVObject info in maps.Result)
+		{
+			m_infoObj=info;
+			m_userid=(string)info["playername"];
+			m_mapid=c_mapid;
+			break;
+		}
+		if(m_infoObj==null)yield break;
+		Task<IEnumerable<AVObject>> items=new AVQuery<AVObject>("MapItems").WhereEqualTo("userid",m_userid).WhereEqualTo("mapid",m_mapid).FindAsync();
+		while(!items.IsCompleted)yield return null;
+		if(items.IsFaulted)yield break;
+		foreach(AVObject item in items.Result)
+		{
+			int x=item.Get<int>("x");
+			int y=item.Get<int>("y");
+			GameObject coins=putObjectToScene("lgrsomeCoins",new Vector3(x*m_tiledWdith,y*m_tiledHeight,0.0f));
+			moveItemOnTiled(coins,x,y);
+			RewardCommonScript rcs=coins.GetComponent<RewardCommonScript>();
+			rcs.m_serverItemID=item.ObjectId;
+			// a "coinsBag" keeps the count of the coins dropped
+			rcs.m_count=int.Parse((string)item["value"]);
 		}
 	}
 

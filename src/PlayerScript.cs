@@ -3576,6 +3576,8 @@ public class PlayerScript : ItemCommonScript
 												GDataClassScript.Instance.m_gemsCount++;
 												GDataClassScript.Instance.m_scoreCount += GDataClassScript.Instance.m_sceneScoreCount;
 												GDataClassScript.Instance.m_coinsCount += GDataClassScript.Instance.m_sceneCoinsCount;
+												GDataClassScript.Instance.m_sceneScoreCount = 0;
+												GDataClassScript.Instance.m_sceneCoinsCount = 0;
 												GDataClassScript.Instance.getCoinsFrom (mapInfo.m_userid, 0.1f);
 												GDataClassScript.Instance.m_levelSuccessSound.Play ();
 												CameraConMainScript camInfo = Camera.main.GetComponent<CameraConMainScript> ();

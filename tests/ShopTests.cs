@@ -29,7 +29,7 @@ public class ShopTests : GameTest
 		enter();
 		data.m_coinsCount = c_coins;
 		data.m_gemsCount = c_gems;
-		run("call MapEditor onShowGunShop", "frames 1");
+		run("call MapEditor onShowGunShop", "frames 2");
 	}
 
 	[Fact]

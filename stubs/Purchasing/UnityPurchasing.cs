@@ -109,7 +109,8 @@ namespace UnityEngine.Purchasing
 				p.metadata = new ProductMetadata { isoCurrencyCode = item.currency, localizedPrice = item.price };
 				store.products.m_list.Add(p);
 			}
-			listener.OnInitialized(store, store);
+			// as the real store, the answer comes later, not inside Initialize
+			EngineLoop.later(() => listener.OnInitialized(store, store));
 		}
 	}
 

@@ -23,6 +23,7 @@ namespace UnityEngine
 		static List<Pending> s_invokes = new List<Pending> ();
 		static List<Pending> s_destroys = new List<Pending> ();
 		static List<Coroutine> s_routines = new List<Coroutine> ();
+		static List<Action> s_later = new List<Action> ();
 		static Dictionary<string, MethodInfo[]> s_methods = new Dictionary<string, MethodInfo[]> ();
 		static float s_time;
 		static float s_fixedTime;
@@ -64,6 +65,14 @@ namespace UnityEngine
 			foreach (Pending p in takeDue (s_invokes)) {
 				if (p.m_target) {
 					call ((MonoBehaviour)p.m_target, p.m_name, null, false);
+				}
+			}
+			foreach (Action a in s_later.ToArray ()) {
+				s_later.Remove (a);
+				try {
+					a ();
+				} catch (Exception e) {
+					Debug.Log (e);
 				}
 			}
 			// A routine goes on the next frame, whatever it yields (a WWW is done at once).
@@ -224,6 +233,12 @@ namespace UnityEngine
 			s_destroys.Add (new Pending { m_target = c_obj, m_due = s_time + c_time });
 		}
 
+		// A stand-in service's answer, on the next frame.
+		internal static void later (Action c_do)
+		{
+			s_later.Add (c_do);
+		}
+
 		internal static Coroutine startCoroutine (MonoBehaviour c_mb, IEnumerator c_routine)
 		{
 			Coroutine co = new Coroutine { m_owner = c_mb, m_routine = c_routine };
@@ -285,6 +300,7 @@ namespace UnityEngine
 			s_invokes.Clear ();
 			s_destroys.Clear ();
 			s_routines.Clear ();
+			s_later.Clear ();
 			s_time = 0;
 			s_fixedTime = 0;
 			s_levelToLoad = null;
@@ -298,10 +314,6 @@ namespace UnityEngine
 		public static void Press (GameObject obj)
 		{
 			pointer (obj, EventTriggerType.PointerDown);
-			Button b = obj.GetComponent<Button> ();
-			if (b && b.enabled && obj.activeInHierarchy) {
-				b.onClick.Invoke ();
-			}
 		}
 
 		public static void Release (GameObject obj)

@@ -4,26 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction ();
-
 	public delegate void UnityAction<T0> (T0 arg0);
-
-	public class UnityEvent
-	{
-		List<UnityAction> m_calls = new List<UnityAction> ();
-
-		public void AddListener (UnityAction call)
-		{
-			m_calls.Add (call);
-		}
-
-		public void Invoke ()
-		{
-			foreach (UnityAction a in m_calls.ToArray ()) {
-				UnityEventBase.run (() => a ());
-			}
-		}
-	}
 
 	public class UnityEvent<T0>
 	{

@@ -1,4 +1,9 @@
-// Stand-in for Unity's prefab assets (engine not available here): builds a prefab from the JSON format in DESIGN.md.
+// Stand-in for Unity's prefab assets (engine not available here): builds a prefab from its JSON, the plainest that works:
+// {"name":"ShopDlg","tag":"...","layer":"...","active":true,"rect":true,"position":[0,0,0],"scale":[1,1,1],
+//  "components":[{"type":"ShopScript","m_content":"Content"}],"children":[{"name":"Content", ...}]}
+// A component entry sets the named fields or properties: numbers, strings, booleans, arrays for vectors and colours;
+// for an Object type, a string names an object inside the prefab by its path ("Content/Title"), taking its component
+// of the field's type, or an asset as "res:item/reward/gemsIcon".
 using System;
 using System.Collections.Generic;
 using System.Globalization;

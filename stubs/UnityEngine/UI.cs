@@ -1,5 +1,4 @@
 // Stand-in for Unity's UI (UnityEngine.UI: Graphic, Image, Text, Button) (engine not available here): values are kept, nothing is drawn.
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -21,10 +20,5 @@ namespace UnityEngine.UI
 
 	public class Button : UIBehaviour
 	{
-		public class ButtonClickedEvent : UnityEvent
-		{
-		}
-
-		public ButtonClickedEvent onClick = new ButtonClickedEvent ();
 	}
 }

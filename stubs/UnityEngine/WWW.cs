@@ -17,7 +17,11 @@ namespace UnityEngine
 			} else if (!File.Exists (url.Substring (7))) {
 				m_error = "file not found: " + url;
 			} else {
-				m_bytes = File.ReadAllBytes (url.Substring (7));
+				try {
+					m_bytes = File.ReadAllBytes (url.Substring (7));
+				} catch (System.Exception e) when (e is IOException || e is System.UnauthorizedAccessException) {
+					m_error = e.Message;
+				}
 			}
 		}
 
