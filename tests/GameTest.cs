@@ -27,12 +27,26 @@ public abstract class GameTest : IDisposable
 		return w.ToString();
 	}
 
-	// the start, then the player enters the level at the ship
-	protected void enter(string c_map = "default")
+	// the start, what an earlier scene would set (host "set" lines), then the player enters the level at the ship
+	protected void enter(string c_map = "default", params string[] c_sets)
 	{
 		HostScene.build(c_map);
+		run(c_sets);
 		run("call MapEditor onButtonOutToShip", "frames 60");
 	}
+
+	// a map of the test's own, "lid x y" an item, on a floor 40 tiles wide; removed with the test
+	protected string writeMap(params string[] c_items)
+	{
+		string name = "test" + Guid.NewGuid().ToString("N");
+		IEnumerable<string> items = Enumerable.Range(0, 40).Select(x => "ground " + x + " 0").Concat(c_items).Select(i => i.Split(' '))
+			.Select(i => "{\"lid\":\"" + i[0] + "\",\"x\":" + i[1] + ",\"y\":" + i[2] + "}");
+		m_maps.Add(Path.Combine(Application.dataPath, "Resources", "maps", name + ".json"));
+		File.WriteAllText(m_maps.Last(), "{\"width\":40,\"height\":12,\"tiledWidth\":1,\"tiledHeight\":1,\"theme\":\"\",\"color\":\"\",\"items\":[" + string.Join(",", items) + "]}");
+		return name;
+	}
+
+	readonly List<string> m_maps = new List<string>();
 
 	protected static GameObject find(string c_name) { return GameObject.Find(c_name); }
 	protected static List<GameObject> all(string c_name) { return EngineLoop.AllObjects().Where(o => o.name == c_name && o.activeInHierarchy).ToList(); }
@@ -45,6 +59,10 @@ public abstract class GameTest : IDisposable
 	{
 		EngineLoop.Reset();
 		UnityEngine.Purchasing.StoreStandIn.answerPaid = false;
+		m_maps.ForEach(File.Delete);
+		// as a new run of the game: the shop's store is asked again
+		foreach (string f in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+			typeof(ShopScript).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		try { Directory.Delete(m_dir, true); } catch (IOException) { }
 	}
 }

@@ -45,57 +45,38 @@ public class OnlineTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void SavePlayerPosSendsEvent108ThenSavesThePlayer()
+	public void SaveWithPhotonSendsEvent108WithTheMapsNameAndBoundsThen106AndSavesThePlayer()
 	{
-		enter();
-		data.m_curUserID = "u7";
-		data.m_curMap = "m9";
-		data.m_mapStartX = 1;
-		data.m_mapEndX = 40;
-		data.m_mapEndY = 12;
-		player.m_mp = 4;
-		run("call MapEditor savePlayerPos");
-		Assert.Contains("event 108 1=u7 2=m9 3=1 4=0 5=40 6=12 7=3 8=1 9=3 10=4", log);
+		enter("default", "set GData m_gameMode 1", "set GData m_userPhotonServer true", "set GData m_curUserID u7");
+		run("set Player m_mp 4", "set GData m_coinsCount 12", "call MapEditor savePlayerPos");
+		Assert.Contains("event 108 1=u7 2=default 3=0 4=0 5=39 6=11 7=3 8=1 9=10 10=4", log);
+		Assert.Contains("event 106 1=10 2=4 3=1 4=0 5=12 6=0 7= 8= 9= 10=" + player.m_itemSword + " 11= 12=u7 13=" + player.m_itemGun, log);
 		Assert.Equal(4, PlayerPrefs.GetFloat("mp", 0));
 	}
 
 	[Fact]
-	public void SaveOnlineSendsEvent106AndTheRpcsRunOnTheSameObject()
+	public void WithPhotonTheRpcsRunOnTheSameObject()
 	{
-		enter();
+		enter("default", "set GData m_gameMode 1", "set GData m_userPhotonServer true");
 		// Start ran updateImage: the image RPC put a copy of the player's texture in place
 		Texture2D tex = find("Player").GetComponent<DrawableItemScript>().m_tex;
 		Assert.NotSame(((GameObject)Resources.Load("res/PlayerA")).GetComponent<DrawableItemScript>().m_tex, tex);
 		Assert.Equal(32, tex.width);
-		data.m_gameMode = 1;
-		data.m_userPhotonServer = true;
-		data.m_curUserID = "u7";
-		data.m_coinsCount = 12;
-		data.m_gemsCount = 5;
-		PlayerScript p = player;
-		run("call Player save");
-		Assert.Contains("event 106 1=3 2=10 3=1 4=" + p.m_exp + " 5=12 6=5 7= 8= 9= 10=" + p.m_itemSword + " 11= 12=u7 13=" + p.m_itemGun, log);
 		// unarmed, an attack plays on the player's animator through setAniRPC
-		p.m_gun = null;
+		player.m_gun = null;
 		run("press ButtonB", "release ButtonB", "press ButtonR", "frames 150");
 		Assert.Equal(1, find("EnemyA").GetComponent<EnemyCommonScript>().m_runing);
 		Assert.DoesNotContain("has no method", log);
 	}
 
-	[Theory]
-	[InlineData(0, true, false)]
-	[InlineData(1, false, false)]
-	[InlineData(1, true, true)]
-	public void Event106OnlyInAnOnlineModeWithPhotonOnAndNoLocalSave(int c_mode, bool c_photon, bool c_loc)
+	[Fact]
+	public void WithLocalSavingNoEvent106IsSentAndThePrefsAreLeft()
 	{
-		enter();
-		data.m_gameMode = c_mode;
-		data.m_userPhotonServer = c_photon;
-		data.m_useLocSave = c_loc;
+		enter("default", "set GData m_gameMode 1", "set GData m_userPhotonServer true", "set GData m_useLocSave true");
 		run("call Player save");
 		Assert.DoesNotContain("event 106", log);
-		Assert.Equal(c_loc, PlayerPrefs.GetString("locPlayer").Length > 0);
-		Assert.Equal(c_loc ? -1 : 3, PlayerPrefs.GetFloat("hp", -1));
+		Assert.True(PlayerPrefs.GetString("locPlayer").Length > 0);
+		Assert.Equal(-1, PlayerPrefs.GetFloat("hp", -1));
 	}
 
 	[Fact]
@@ -112,15 +93,13 @@ public class OnlineTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void SeachPlayCountsATryEntersFindsTheOwnerAndTellsThem()
+	public void SeachPlayOnAnotherPlayersMapCountsATryEntersFindsTheOwnerAndTellsThem()
 	{
-		HostScene.build("default");
 		put("_User", "playername", "owner");
 		put("_Installation", "mobileUser", "owner");
-		map.m_infoObj = put("Maps", "trycount", 2);
-		map.m_userid = "owner";
-		data.m_username = "Ann";
-		run("call MapEditor onButtonSeachPlay", "frames 60");
+		put("Maps", "mapid", "default", "playername", "owner", "trycount", 2);
+		HostScene.build("default");
+		run("set GData m_username Ann", "call MapEditor onButtonSeachPlay", "frames 60");
 		Assert.Equal(3, records("Maps")[0].Get<int>("trycount"));
 		Assert.Contains("sprite Player ", run("screen"));
 		until(() => map.m_userObjGeted);
@@ -129,32 +108,38 @@ public class OnlineTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void SeachPlayWithNoRecordAndAnUnknownOwnerStillEnters()
+	public void AMapWithoutARecordOrWithAnUnknownOwnerStillEnters()
 	{
-		HostScene.build("default");
 		put("_User", "playername", "owner");
-		map.m_userid = "ghost";
-		map.m_userObjGeted = true;
-		run("call MapEditor onButtonSeachPlay", "frames 60");
-		Assert.Contains("sprite Player ", run("screen"));
-		until(() => log.Contains("pushed"));
-		Thread.Sleep(100);
-		Assert.False(map.m_userObjGeted);
-		Assert.Null(map.m_userObj);
+		put("Maps", "mapid", "other", "playername", "owner", "trycount", 0);
+		foreach (string owner in new[] { null, "ghost" })
+		{
+			if (owner != null) put("Maps", "mapid", "default", "playername", owner, "trycount", 0);
+			HostScene.build("default");
+			run("call MapEditor onButtonSeachPlay", "frames 60");
+			Assert.Contains("sprite Player ", run("screen"));
+			Thread.Sleep(100);
+			Assert.Equal(owner, map.m_userid);
+			Assert.False(map.m_userObjGeted);
+			EngineLoop.Reset();
+		}
+		Assert.Equal(new[] { 0, 1 }, records("Maps").Select(m => m.Get<int>("trycount")).OrderBy(x => x));
 		Assert.DoesNotContain("Exception", log);
 	}
 
 	[Fact]
-	public void AServerCoinIsDeletedFromMapItemsWhenPickedUp()
+	public void TheMapsServerCoinsArePutInTheLevelAndDeletedFromMapItemsWhenPickedUp()
 	{
+		put("Maps", "mapid", "default", "playername", "owner", "trycount", 0);
+		put("MapItems", "userid", "owner", "mapid", "default", "x", 5, "y", 1, "type", "coinsBag", "value", "4");
+		AVObject gone = put("MapItems", "userid", "owner", "mapid", "default", "x", 6, "y", 1, "type", "coinsBag", "value", "2");
+		string other = put("MapItems", "userid", "owner", "mapid", "other", "x", 5, "y", 1, "type", "coinsBag", "value", "9").ObjectId;
 		enter();
-		AVObject mine = put("MapItems", "type", "coins");
-		string other = put("MapItems", "type", "coins").ObjectId;
-		at("lgr1", 7).GetComponent<RewardCommonScript>().m_serverItemID = mine.ObjectId;
+		Assert.Equal(2, all("lgrsomeCoins").Count);
 		// a coin whose record is already gone still counts
-		at("lgr1", 8).GetComponent<RewardCommonScript>().m_serverItemID = "gone";
+		gone.DeleteAsync();
 		run("press ButtonR", "frames 60", "release ButtonR");
-		Assert.Equal("3", text("CoinsText"));
+		Assert.Equal("9", text("CoinsText"));
 		until(() => records("MapItems").Length == 1);
 		Assert.Equal(other, records("MapItems")[0].ObjectId);
 	}
@@ -162,16 +147,14 @@ public class OnlineTests : GameTest, IDisposable
 	[Fact]
 	public void InMapMode3AHitDropsTheSceneCoinsAsBagsAndStoresThem()
 	{
-		enter();
-		map.m_mode = 3;
-		map.m_userid = "owner";
-		map.m_mapid = "m9";
+		put("Maps", "mapid", "default", "playername", "owner", "trycount", 0);
+		enter("default", "set MapEditor m_mode 3");
 		run("press ButtonR", "frames 200", "release ButtonR");
 		Assert.True(player.m_hp < 3);
 		Assert.Equal(3, EngineLoop.AllObjects().Count(o => o.name.StartsWith("coinsA")));
 		Assert.Equal("0", text("CoinsText"));
 		AVObject bag = records("MapItems").Single();
-		Assert.Equal(new object[] { "owner", "m9", "coinsBag", "3" }, new[] { bag["userid"], bag["mapid"], bag["type"], bag["value"] });
+		Assert.Equal(new object[] { "owner", "default", "coinsBag", "3" }, new[] { bag["userid"], bag["mapid"], bag["type"], bag["value"] });
 		Assert.InRange(bag.Get<int>("x"), 19, 21);
 		Assert.Equal(1, bag.Get<int>("y"));
 	}
@@ -181,9 +164,7 @@ public class OnlineTests : GameTest, IDisposable
 	[InlineData(0, 5, 0)]
 	public void AHitDropsAtMost16BagsAndOnlyInMapMode3(int c_mode, int c_coins, int c_bags)
 	{
-		enter();
-		map.m_mode = c_mode;
-		data.m_sceneCoinsCount = c_coins;
+		enter("default", "set MapEditor m_mode " + c_mode, "set GData m_sceneCoinsCount " + c_coins);
 		run("call Player unAtk 1");
 		Assert.Equal(c_bags, EngineLoop.AllObjects().Count(o => o.name.StartsWith("coinsA")));
 		Assert.Equal(c_mode == 3 ? 0 : c_coins, data.m_sceneCoinsCount);
@@ -193,20 +174,19 @@ public class OnlineTests : GameTest, IDisposable
 	[Theory]
 	[InlineData(0, 20)]
 	[InlineData(2, 0)]
-	public void ClearingAnotherPlayersMapTakesATenthOfTheOwnersCoins(int c_mode, int c_taken)
+	public void ClearingAnotherPlayersMapMovesTheSceneCoinsOnceAndTakesATenthOfTheOwnersCoins(int c_mode, int c_taken)
 	{
-		enter();
 		put("_User", "playername", "owner", "coins", 200);
-		map.m_infoObj = put("Maps", "trycount", 4, "successcount", 1);
-		map.m_mode = c_mode;
-		map.m_userid = "owner";
-		map.putObjectToScene("rewardBox", find("Player").transform.position + new Vector3(1.5f, 0, 0));
-		run("press ButtonR", "frames 30");
+		string level = writeMap("Ship 3 1", "lgr1 5 1", "lgr1 6 1", "rewardBox 9 1");
+		put("Maps", "mapid", level, "playername", "owner", "trycount", 4, "successcount", 1);
+		enter(level, "set MapEditor m_mode " + c_mode);
+		run("press ButtonR", "frames 60");
 		Assert.Equal(0, Time.timeScale);
-		if (c_taken > 0) until(() => records("_User")[0].Get<int>("coins") == 180 && data.m_coinsCount == c_taken);
+		if (c_taken > 0) until(() => records("_User")[0].Get<int>("coins") == 180 && data.m_coinsCount == 2 + c_taken);
 		else Thread.Sleep(100);
 		Assert.Equal(200 - c_taken, records("_User")[0].Get<int>("coins"));
-		Assert.Equal(c_taken, data.m_coinsCount);
+		Assert.Equal(c_mode == 2 ? 0 : 2 + c_taken, data.m_coinsCount);
+		Assert.Equal(c_mode == 2 ? 2 : 0, data.m_sceneCoinsCount);
 		Assert.Equal(c_mode == 2 ? 1 : 2, records("Maps")[0].Get<int>("successcount"));
 	}
 }

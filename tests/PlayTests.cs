@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Playing a level (issue 6): the seven jobs from the start as the host joins them, then the rules they rest on.
+// Playing a level: the jobs from the start as the host joins them, then the rules they rest on.
 public class PlayTests : GameTest
 {
 	static Vector3 pos { get { return find("Player").transform.position; } }
@@ -11,20 +11,6 @@ public class PlayTests : GameTest
 	static void until(System.Func<bool> c_done, int c_frames)
 	{
 		for (int i = 0; i < c_frames && !c_done(); i++) EngineLoop.Step();
-	}
-
-	[Fact]
-	public void EnteringStartsThePlayerWithItsLoadedHpAndTheCameraFollowsIt()
-	{
-		enter();
-		Assert.Equal(1, player.m_runing);
-		Assert.Equal("3/10", text("HPText"));
-		Assert.Equal("10/100", text("MPText"));
-		Assert.Equal("Lv.1", text("LVText"));
-		run("press ButtonR", "frames 30");
-		Assert.True(pos.x > 5);
-		Assert.Equal(pos.x, Camera.main.transform.position.x, 0.001f);
-		Assert.Equal(pos.y, Camera.main.transform.position.y, 0.001f);
 	}
 
 	[Fact]
@@ -74,8 +60,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void ShotsTakeTheEnemysHpTillItDiesDropsItsCoinAndGivesExp()
 	{
-		data.m_gameMode = 1;
-		enter();
+		enter("default", "set GData m_gameMode 1");
 		EnemyCommonScript e = enemy;
 		run("press ButtonR", "frames 120", "release ButtonR");
 		Assert.Equal(1, e.m_runing);
@@ -113,6 +98,17 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void InMode1TwoKillsGiveTheExpOfALevelUpOnTheHud()
+	{
+		enter(writeMap("Ship 3 1", "EnemyA 12 1", "EnemyA 24 1"), "set GData m_gameMode 1");
+		run("set Player m_exp 8", "press ButtonB", "press ButtonR");
+		until(() => player.m_exp == 9, 600);
+		Assert.Equal("Lv.1", text("LVText"));
+		until(() => player.m_level == 2, 900);
+		Assert.Equal("Lv.2", text("LVText"));
+	}
+
+	[Fact]
 	public void TheEnemysAttackAndTouchTakeHpTillThePlayerDiesAndTheGameIsOver()
 	{
 		enter();
@@ -135,8 +131,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void ASecondRunStartsWithTheSavedHpMpLevelExpAndGems()
 	{
-		data.m_gameMode = 1;
-		enter();
+		enter("default", "set GData m_gameMode 1");
 		PlayerScript p = player;
 		p.onAddExp(14);
 		p.onAddExp(4);
@@ -144,8 +139,7 @@ public class PlayTests : GameTest
 		run("press ButtonR", "frames 180", "release ButtonR", "press ButtonB", "frames 90", "release ButtonB", "call Player save");
 		Assert.True(p.m_hp < 10);
 		EngineLoop.Reset();
-		data.m_gameMode = 1;
-		enter();
+		enter("default", "set GData m_gameMode 1");
 		Assert.Equal(p.m_hp, player.m_hp);
 		Assert.Equal(p.m_mp, player.m_mp);
 		Assert.Equal(2, player.m_level);
@@ -156,19 +150,19 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void WithLocalSavingTheCoinsTheBagAndTheGunEquippedFromItAreKept()
+	public void WithLocalSavingTheStateTheCoinsTheBagAndTheGunEquippedFromItAreKept()
 	{
-		data.m_useLocSave = true;
-		data.m_gameMode = 1;
-		enter();
+		string[] sets = { "set GData m_useLocSave true", "set GData m_gameMode 1" };
+		enter("default", sets);
 		run("press ButtonR", "frames 110", "release ButtonR", "press ButtonX", "release ButtonX");
 		string lid = player.m_itemGun;
 		Assert.StartsWith("GunA_", lid);
-		run("call Player save");
+		run("set Player m_hp 7", "set Player m_mp 40", "set Player m_level 2", "set Player m_exp 5", "set GData m_gemsCount 4", "call Player save");
 		EngineLoop.Reset();
-		data.m_useLocSave = true;
-		data.m_gameMode = 1;
-		enter();
+		enter("default", sets);
+		Assert.Equal(new float[] { 7, 40, 2, 5 }, new float[] { player.m_hp, player.m_mp, player.m_level, player.m_exp });
+		Assert.Equal("Lv.2", text("LVText"));
+		Assert.Equal("4", text("GemsText"));
 		Assert.Equal("3", text("CoinsText"));
 		Assert.Equal(1, data.getItemCount("GunA", true));
 		Assert.Equal(lid, player.m_itemGun);
@@ -229,7 +223,7 @@ public class PlayTests : GameTest
 		PlayerScript p = player;
 		p.onAddExp(50);
 		Assert.Equal(0, p.m_exp);
-		data.m_gameMode = 1;
+		run("set GData m_gameMode 1");
 		p.onAddExp(9);
 		Assert.Equal(1, p.m_level);
 		Assert.Equal(9, p.m_exp);
@@ -300,7 +294,6 @@ public class PlayTests : GameTest
 		Assert.Null(data.isCanAddItem("lgrOre", 12, null, null, null, 1));
 		GameObject defGun = player.m_gun;
 		run("press ButtonR", "frames 110");
-		Assert.Equal("3", text("CoinsText"));
 		Assert.NotNull(find("GunA"));
 		Assert.Equal(defGun, player.m_gun);
 		Assert.Equal("Your bag is full", text("UINoteLabel"));

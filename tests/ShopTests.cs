@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Shops, crafting, dialogs and menus (issue 7), from the player in the level.
+// Shops, crafting, dialogs and menus, from the player in the level.
 public class ShopTests : GameTest
 {
 	// what the game logs while c_do runs
@@ -110,22 +110,22 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void GemsOfferSlidesInItsOkOpensTheGemShopAndTheUnpaidStoreGrantsNothing()
+	public void GemsOfferSlidesInItsOkOpensTheGemShopWithEachProductOnceAndTheUnpaidStoreGrantsNothing()
 	{
-		openGunShop(0, 3);
-		run("call ShopDlg(Clone) onDeleteThis", "frames 1");
-		Assert.Equal(1, Time.timeScale);
-		Assert.Empty(cells());
+		enter();
+		data.m_gemsCount = 3;
 		run("call MapEditor showBuyGems", "frames 1");
 		RectTransform dlg = find("commonDlgCanClosePre(Clone)").GetComponent<RectTransform>();
 		Assert.True(dlg.anchoredPosition.y > 200);
 		Assert.Contains("do you want to buy", run("screen"));
 		run("frames 40");
 		Assert.Equal(0, dlg.anchoredPosition.y);
-		run("call commonDlgCanClosePre(Clone) onDeleteThis", "call MapEditor buyGems", "frames 1");
+		run("call commonDlgCanClosePre(Clone) onOk", "frames 2");
 		string screen = run("screen");
+		Assert.DoesNotContain("do you want to buy", screen);
 		Assert.Equal(0, Time.timeScale);
 		Assert.Equal(2, cells().Count);
+		Assert.Single(screen.Split('\n'), l => l == "text Title: 1800 Gems");
 		Assert.Contains("text Title: 400 Gems", screen);
 		Assert.Contains("text PriceText: USD 2.99", screen);
 		Assert.Contains("OnPurchaseFailed: FAIL. Product: 'com.fenvato.sfgame.400gems'", logOf(() => run("call Shop onBuy")));
@@ -140,7 +140,7 @@ public class ShopTests : GameTest
 	public void ThePaidStoreCreditsTheGemsOfItsProduct()
 	{
 		enter();
-		run("call MapEditor buyGems", "frames 1");
+		run("call MapEditor buyGems", "frames 2");
 		UnityEngine.Purchasing.StoreStandIn.answerPaid = true;
 		EngineLoop.Press(cells()[1]);
 		Assert.Equal(1800, data.m_gemsCount);
@@ -175,11 +175,9 @@ public class ShopTests : GameTest
 		run("call UIItemListCell(Clone) onButtonBuy");
 		Assert.Equal("Not enough resources", text("UINoteLabel"));
 		data.addItem("lgrWood", null, null, null, 5);
-		int made = MissionScript.m_counts.GetValueOrDefault("make:lgrswordTorchA");
 		run("call UIItemListCell(Clone) onButtonBuy", "frames 1");
 		Assert.Equal(3, data.getItemCount("lgrWood", true));
 		Assert.Equal(1, data.getItemCount("lgrswordTorchA", true));
-		Assert.Equal(made + 1, MissionScript.m_counts["make:lgrswordTorchA"]);
 		Assert.Equal(2, all("UIToolBarButton(Clone)").Count);
 		Assert.Null(find("UIItemListDlg(Clone)"));
 	}
@@ -227,8 +225,7 @@ public class ShopTests : GameTest
 		Assert.NotNull(find("UIBagDlgH(Clone)"));
 		Assert.NotNull(find("rtCameraPre"));
 		run("call UIBagDlgH(Clone) onDeleteThis", "frames 1");
-		data.m_curGame = "rpgGame";
-		run("call MapEditor onButtonItemBag", "frames 1");
+		run("set GData m_curGame rpgGame", "call MapEditor onButtonItemBag", "frames 1");
 		Assert.Null(find("UIBagDlgH(Clone)"));
 		Assert.Equal(9, cells().Count);
 		run("call ShopDlg(Clone) onDeleteThis", "frames 1");

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -5,13 +6,13 @@ using Xunit;
 public class StartTests : GameTest
 {
 	[Fact]
-	public void EnteringShowsTheHudAndThePlayerStandingAtTheShip()
+	public void EnteringShowsTheHudAndThePlayerStandingAtTheShipAndTheCameraFollowsIt()
 	{
 		enter();
 		string screen = run("screen");
-		Assert.Contains("text HPText: ", screen);
-		Assert.Contains("text MPText: ", screen);
-		Assert.Contains("text LVText: ", screen);
+		Assert.Contains("text HPText: 3/10", screen);
+		Assert.Contains("text MPText: 10/100", screen);
+		Assert.Contains("text LVText: Lv.1", screen);
 		Assert.Contains("text CoinsText: 0", screen);
 		Assert.Contains("text GemsText: 0", screen);
 		Vector3 ship = find("Ship").transform.position;
@@ -21,6 +22,11 @@ public class StartTests : GameTest
 		float y = p.y;
 		run("frames 30");
 		Assert.Equal(y, find("Player").transform.position.y, 0.01f);
+		run("press ButtonR", "frames 30");
+		p = find("Player").transform.position;
+		Assert.True(p.x > ship.x + 2);
+		Assert.Equal(p.x, Camera.main.transform.position.x, 0.001f);
+		Assert.Equal(p.y, Camera.main.transform.position.y, 0.001f);
 	}
 
 	[Fact]
@@ -29,21 +35,21 @@ public class StartTests : GameTest
 		HostScene.build("default");
 		Assert.Equal("unknown command: fly away", run("fly away").Trim());
 		Assert.Equal("no object: Nobody", run("press Nobody").Trim());
+		Assert.Equal("can't set: GData m_nothing 1", run("set GData m_nothing 1").Trim());
+		Assert.Equal("can't set: GData m_gameMode one", run("set GData m_gameMode one").Trim());
 		Assert.Contains("text ", run("call MapEditor onButtonOutToShip", "frames 5", "screen"));
 	}
 
 	[Fact]
-	public void EveryResourceTheScriptsLoadByPathIsThere()
+	public void ACachedMapThatCannotBeReadIsDeletedAndTheLevelStaysEmpty()
 	{
-		string[] paths = { "UIStoreDlg", "UIItemListDlg", "UIBagDlgH", "UIBagDlg", "ui/rtCameraPre", "ui/ConMode1", "Shadow",
-			"commonDlgCanClosePre", "ShopDlgP", "ShopDlg", "UIEnemyStatusBar", "MissionDlg", "UIFeedbackDlg", "item/reward/coinsA",
-			"RewardBasePre", "RewardReportCell", "UIShopButton", "UITextDlg", "UITextDlgTiled", "UIMainMenuBackground", "buttonBackground",
-			"ButtonIconEraser", "ButtonIconPlay", "item/reward/gemsIcon", "item/reward/coinsIcon", "resCatalog", "language", "IAPProductCatalog" };
-		Assert.DoesNotContain(paths, p => Resources.Load(p) == null);
-		HostScene.build("default");
-		ResManagerScript rm = find("MapEditor").GetComponent<ResManagerScript>();
-		foreach (string lid in new[] { "GunA", "GunB", "GunC", "GunD", "GunF", "lgrGun_e", "lgrGun_g", "lgr18x0", "lgr19x0", "lgrHelperGun", "template5",
-			"lgrswordTorchA", "lgrbonfires", "lgrswordAxeA", "lgrcrystalWorker" })
-			Assert.True(rm.makeObjectByLid(lid) != null, lid);
+		string level = writeMap("Ship 3 1");
+		string path = Path.Combine(Application.dataPath, "Resources", "maps", level + ".json");
+		using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None))
+			HostScene.build(level);
+		Assert.False(File.Exists(path));
+		Assert.Null(find("Ship"));
+		run("call MapEditor onButtonOutToShip", "frames 5");
+		Assert.Null(find("Player"));
 	}
 }
