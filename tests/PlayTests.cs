@@ -312,7 +312,7 @@ public class PlayTests : GameTest
 		Assert.Equal("30/100", text("MPText"));
 		Assert.Equal("1", text("GemsText"));
 		Assert.Empty(data.m_itemList);
-		data.m_dontPutGunToBag = true;
+		run("set GData m_dontPutGunToBag true");
 		GameObject defGun = player.m_gun;
 		run("press ButtonR", "frames 110");
 		Assert.Empty(data.m_itemList);
