@@ -268,21 +268,14 @@ public class ShopTests : GameTest
 	[Fact]
 	public void TextDialogShowsAboveItsObjectWhileThePlayerIsInItsTriggerAndFollowsIt()
 	{
-		enter();
-		GameObject sign = new GameObject();
-		sign.name = "Sign";
-		sign.AddComponent<BoxCollider2D>().isTrigger = true;
-		ShowTextDlgScript dlg = sign.AddComponent<ShowTextDlgScript>();
-		dlg.m_text = "金币不够";
-		dlg.m_onShop = true;
-		dlg.m_price = 7;
-		dlg.m_currency = "gems";
+		enter("parts");
+		GameObject sign = find("store");
 		sign.transform.position = find("Player").transform.position;
 		string screen = run("frames 2", "screen");
-		Assert.Contains("text DlgText: Not enough coins", screen);
-		Assert.Contains("text PriceText: 7", screen);
+		Assert.Contains("text DlgText: Food", screen);
+		Assert.Contains("text PriceText: 5", screen);
 		ObjLinkScript link = find("UITextDlgTiled(Clone)").GetComponent<ObjLinkScript>();
-		Assert.Equal("gemsIcon", link.m_image.sprite.name);
+		Assert.Equal("coinsIcon", link.m_image.sprite.name);
 		sign.transform.position += new Vector3(0.3f, 0, 0);
 		run("frames 2");
 		RectTransform rt = link.GetComponent<RectTransform>();
@@ -291,8 +284,8 @@ public class ShopTests : GameTest
 		sign.transform.position += new Vector3(10, 0, 0);
 		run("frames 2");
 		Assert.Null(find("UITextDlgTiled(Clone)"));
-		Assert.Equal("Hello", run("call Sign showText Hello", "frames 1", "screen").Split('\n').Single(l => l.StartsWith("text DlgText")).Substring(14));
-		run("call Sign closeDlg", "frames 1");
+		Assert.Equal("Hello", run("call store showText Hello", "frames 1", "screen").Split('\n').Single(l => l.StartsWith("text DlgText")).Substring(14));
+		run("call store closeDlg", "frames 1");
 		Assert.Null(find("UITextDlg(Clone)"));
 		sign.transform.position = find("Player").transform.position;
 		run("frames 2");
