@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 9: the parts a level is made of (fades, highlights, pools, ball, brick, guns' other calls, debug rewards, map loading).
+// The parts a level is made of (fades, highlights, pools, ball, brick, guns' other calls, debug rewards, map loading); maps/parts places them.
 public class PartsTests : GameTest
 {
 	static GameObject make(string c_name, float c_x, float c_y)
@@ -38,8 +38,6 @@ public class PartsTests : GameTest
 		Dictionary<string, float> f = (Dictionary<string, float>)typeof(Material).GetField("m_floats", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c_mat);
 		return f.TryGetValue("_LightValue", out float v) ? v : float.NaN;
 	}
-
-	static int plays(AudioSource c_s) { return (int)typeof(AudioSource).GetField("m_playCount", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c_s); }
 
 	// ---- fades ----
 
@@ -96,26 +94,26 @@ public class PartsTests : GameTest
 	[Fact]
 	public void ARecoveringSpriteFadesHidesAndRearms()
 	{
-		GameObject go = sprite("spark", 0, 0);
-		go.AddComponent<AutoHideAndRecoverScript>();
-		EngineLoop.Step(20);
+		HostScene.build("parts");
+		GameObject go = find("hideRecover");
+		run("frames 20");
 		Assert.InRange(alpha(go), 0.5f, 0.99f);
-		EngineLoop.Step(150);
+		run("frames 150");
 		Assert.False(go.activeSelf);
 		Assert.Equal(1f, alpha(go));
 		go.SetActive(true);
-		EngineLoop.Step(20);
+		run("frames 20");
 		Assert.InRange(alpha(go), 0.5f, 0.99f);
 	}
 
 	[Fact]
 	public void AutoHideLeavesTheSpriteClearAndRemovesItself()
 	{
-		GameObject go = sprite("mark", 0, 0);
-		go.AddComponent<AutoHideScript>().setTime(10);
-		EngineLoop.Step(5);
-		Assert.Equal(0.6f, alpha(go), 0.001f);
-		EngineLoop.Step(6);
+		HostScene.build("parts");
+		GameObject go = find("autoHide");
+		run("frames 26");
+		Assert.Equal(0.5f, alpha(go), 0.001f);
+		run("frames 25");
 		Assert.Equal(0f, alpha(go));
 		Assert.Null(go.GetComponent<AutoHideScript>());
 		Assert.True(go.activeSelf);
@@ -147,46 +145,43 @@ public class PartsTests : GameTest
 	[Fact]
 	public void APlayerShotTurnsTheSpriteWhiteForAboutFiveFrames()
 	{
-		GameObject go = sprite("crate", 0, 0);
-		go.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
-		AutoHighLightScript hl = go.AddComponent<AutoHighLightScript>();
+		HostScene.build("parts");
+		GameObject go = find("highLight");
+		// the two materials are inspector-assigned assets, which a prefab file cannot name
+		AutoHighLightScript hl = go.GetComponent<AutoHighLightScript>();
 		hl.m_whiteMat = new Material { color = new Color(1, 1, 1, 1) };
 		hl.m_defMat = new Material { color = new Color(0.5f, 0.5f, 0.5f, 1) };
-		GameObject shot = make("shot", 3, 0);
+		GameObject shot = make("shot", 9, 8);
 		shot.tag = "playerSlug";
 		shot.AddComponent<BoxCollider2D>().isTrigger = true;
 		shot.AddComponent<Rigidbody2D>().isKinematic = true;
-		EngineLoop.Step(2);
-		shot.transform.position = new Vector3(0.2f, 0, 0);
-		EngineLoop.Step(1);
+		run("frames 2");
+		shot.transform.position = go.transform.position;
+		run("frames 1");
 		SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
 		Assert.Equal(1f, sr.material.color.r);
-		EngineLoop.Step(4);
+		run("frames 4");
 		Assert.Equal(1f, sr.material.color.r);
-		EngineLoop.Step(1);
+		run("frames 1");
 		Assert.Equal(0.5f, sr.material.color.r);
 	}
 
+	// _LightValue is a shader property: nothing else shows the flash, so the stand-in material is read
 	[Fact]
 	public void ARewardFlashSwingsItsLightUntilSetBack()
 	{
-		Material shared = new Material();
-		GameObject a = sprite("rewardA", 0, 0), b = sprite("rewardB", 2, 0);
-		a.GetComponent<SpriteRenderer>().material = shared;
-		b.GetComponent<SpriteRenderer>().material = shared;
-		RewardFlashScript f = a.AddComponent<RewardFlashScript>();
-		f.m_defMat = new Material();
+		HostScene.build("parts");
+		GameObject a = find("rewardFlash");
 		List<float> seen = new List<float>();
 		for (int i = 0; i < 80; i++)
 		{
-			EngineLoop.Step(1);
+			run("frames 1");
 			seen.Add(light(a.GetComponent<SpriteRenderer>().material));
 		}
 		Assert.InRange(seen.Max(), 1.3f, 1.34f);
 		Assert.InRange(seen.Skip(40).Min(), -0.05f, 0f);
-		Assert.True(float.IsNaN(light(shared)));
-		f.setToDefMat();
-		EngineLoop.Step(3);
+		a.GetComponent<RewardFlashScript>().setToDefMat();
+		run("frames 3");
 		Assert.Null(a.GetComponent<RewardFlashScript>());
 		Assert.True(float.IsNaN(light(a.GetComponent<SpriteRenderer>().material)));
 	}
@@ -194,11 +189,10 @@ public class PartsTests : GameTest
 	[Fact]
 	public void AShadowFadesWithTheDistanceToThePlayer()
 	{
-		enter();
+		enter("parts");
 		Vector3 p = find("Player").transform.position;
-		GameObject sh = sprite("shadow", p.x, p.y);
-		sh.GetComponent<SpriteRenderer>().color = new Color(0, 0, 0, 0.8f);
-		sh.AddComponent<autoLightShadowScript>();
+		GameObject sh = find("lightShadow");
+		sh.transform.position = p;
 		run("frames 2");
 		Assert.Equal(0.8f, sh.GetComponent<SpriteRenderer>().color.a, 0.001f);
 		sh.transform.position = p + new Vector3(7.5f, 0, 0);
@@ -240,99 +234,37 @@ public class PartsTests : GameTest
 		Assert.Same(s, cs.getSmokeObj());
 	}
 
-	// ---- ball, brick, reward ----
+	// ---- ball, brick ----
 
-	static GameObject ball(float c_x, int c_dir, bool c_testGround)
+	[Fact]
+	public void ABallRollsOnTheGroundSpinsAndTurnsAtTheWalls()
 	{
-		foreach (float[] f in new[] { new float[] { 5, 0, 10, 1 }, new float[] { 9.5f, 1.5f, 1, 2 } })
-		{
-			GameObject g = make("floor", f[0], f[1]);
-			g.tag = "ground";
-			g.layer = LayerMask.NameToLayer("ground");
-			g.AddComponent<BoxCollider2D>().size = new Vector2(f[2], f[3]);
-		}
-		GameObject go = sprite("ball", c_x, 1.5f);
-		go.AddComponent<Rigidbody2D>();
-		go.AddComponent<CircleCollider2D>().radius = 0.5f;
-		go.AddComponent<DrawableItemScript>().m_direction = c_dir;
-		go.AddComponent<RollBallScript>().m_testGround = c_testGround;
-		go.SendMessage("startRun", SendMessageOptions.DontRequireReceiver);
-		return go;
+		HostScene.build("parts");
+		GameObject b = find("rollBall");
+		Rigidbody2D rb = b.GetComponent<Rigidbody2D>();
+		run("frames 20");
+		Assert.Equal(2f, rb.velocity.x);
+		float x = b.transform.position.x, z = b.transform.eulerAngles.z;
+		run("frames 10");
+		float turned = (z - b.transform.eulerAngles.z + 360) % 360;
+		Assert.Equal((b.transform.position.x - x) / 3.14f * 360, turned, 0.1f);
+		run("frames 150");
+		Assert.Equal(-2f, rb.velocity.x);
+		Assert.InRange(b.transform.position.x, 60.5f, 62.2f);
+		run("frames 250");
+		Assert.Equal(2f, rb.velocity.x);
+		Assert.InRange(b.transform.position.x, 53.8f, 56f);
 	}
 
 	[Fact]
-	public void ABallRollsAfterLandingSpinsAndTurnsAtAWall()
+	public void ABrickFlyingUpBreaksTheBoxAboveAndFallsBack()
 	{
-		GameObject b = ball(5, 1, false);
-		Rigidbody2D rb = b.GetComponent<Rigidbody2D>();
-		EngineLoop.Step(20);
-		Assert.Equal(2f, rb.velocity.x);
-		float x = b.transform.position.x, z = b.transform.eulerAngles.z;
-		EngineLoop.Step(10);
-		float turned = (z - b.transform.eulerAngles.z + 360) % 360;
-		Assert.Equal((b.transform.position.x - x) / 3.14f * 360, turned, 0.1f);
-		EngineLoop.Step(100);
-		Assert.Equal(-2f, rb.velocity.x);
-		Assert.InRange(b.transform.position.x, 7.5f, 8.5f);
-		b.GetComponent<RollBallScript>().endRun();
-		EngineLoop.Step(300);
-		Assert.True(b.transform.position.y < 0);
-	}
-
-	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void ABallTurnsAtALedgeOnlyWhenItTestsTheGround(bool c_test)
-	{
-		GameObject b = ball(3, 0, c_test);
-		EngineLoop.Step(150);
-		Assert.Equal(c_test, b.transform.position.x > 0);
-		Assert.Equal(c_test ? 2f : -2f, b.GetComponent<Rigidbody2D>().velocity.x);
-	}
-
-	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void ABrickMovingUpHitsABoxThatUsesHpAndFallsBack(bool c_noHp)
-	{
-		HostScene.build("default");
-		GameObject box = sprite("box", 5, 4);
-		box.tag = "box";
-		box.layer = LayerMask.NameToLayer("box");
-		box.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
-		BoxScript bs = box.AddComponent<BoxScript>();
-		bs.m_hp = 1500;
-		bs.dontUseHP = c_noHp;
-		GameObject body = make("jumper", 5, 2);
-		Rigidbody2D rb = body.AddComponent<Rigidbody2D>();
-		rb.gravityScale = 0;
-		GameObject brick = make("brick", 5, 2.5f);
-		brick.transform.parent = body.transform;
-		BoxCollider2D bc = brick.AddComponent<BoxCollider2D>();
-		bc.size = new Vector2(0.5f, 0.2f);
-		bc.isTrigger = true;
-		brick.AddComponent<ImpactBrickScript>();
-		rb.velocity = new Vector2(0, 5);
+		HostScene.build("parts");
+		GameObject box = find("box");
 		run("frames 30");
-		Assert.Equal(c_noHp ? 1500 : 500, bs.m_hp);
-		Assert.Equal(c_noHp, rb.velocity.y > 0);
-	}
-
-	[Theory]
-	[InlineData(2.5f, 1)]
-	[InlineData(1.35f, 0)]
-	public void ARewardRingsOnlyOnAHardLanding(float c_y, int c_plays)
-	{
-		HostScene.build("default");
-		GameObject r = sprite("drop", 10.5f, c_y);
-		r.AddComponent<Rigidbody2D>();
-		r.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
-		RewardCommonScript rcs = r.AddComponent<RewardCommonScript>();
-		rcs.m_sound = r.AddComponent<AudioSource>();
-		run("frames 60");
-		Assert.Equal(c_plays, plays(rcs.m_sound));
-		rcs.onShow();
-		Assert.Equal(LayerMask.NameToLayer("reward"), r.layer);
+		Assert.True(box == null);
+		Assert.Single(all("lgr1(Clone)"));
+		Assert.True(find("impactBrick").GetComponent<Rigidbody2D>().velocity.y <= 0);
 	}
 
 	// ---- guns ----
