@@ -41,7 +41,7 @@ public class MapObjectTests : GameTest
 		Assert.Equal("Not enough coins", text("UINoteLabel"));
 		Assert.NotNull(find("shopGunA"));
 		Assert.Same(player.m_defGun, player.m_gun);
-		data.m_coinsCount = 40;
+		run("set GData m_coinsCount 40");
 		run("press ButtonX", "release ButtonX", "frames 1");
 		Assert.Equal("10", text("CoinsText"));
 		Assert.Null(find("shopGunA"));
