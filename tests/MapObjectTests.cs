@@ -8,10 +8,7 @@ public class MapObjectTests : GameTest
 	// the start in game mode 2, then the player enters the level at the ship
 	void enterInModeTwo(params string[] c_sets)
 	{
-		HostScene.build("parts");
-		run("set GData m_gameMode 2");
-		run(c_sets);
-		run("call MapEditor onButtonOutToShip", "frames 10");
+		enter("parts", c_sets.Prepend("set GData m_gameMode 2").ToArray());
 	}
 
 	// the use button (ButtonX), the player standing by c_lid (a step left of it)

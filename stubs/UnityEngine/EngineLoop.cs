@@ -69,11 +69,7 @@ namespace UnityEngine
 			}
 			foreach (Action a in s_later.ToArray ()) {
 				s_later.Remove (a);
-				try {
-					a ();
-				} catch (Exception e) {
-					Debug.Log (e);
-				}
+				Events.UnityEventBase.run (a);
 			}
 			// A routine goes on the next frame, whatever it yields (a WWW is done at once).
 			foreach (Coroutine co in s_routines.ToArray ()) {
