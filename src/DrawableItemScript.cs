@@ -39,17 +39,20 @@ public class DrawableItemScript : MonoBehaviour {
 		}
 	}
 
-	// Without an Animator the attack clip sends its own events: onAttack at the hit frame, onAttackEnd at its end.
+	// Without an Animator the attack clip sends its own events, the ones its AniScript names.
 	void FixedUpdate() {
 		if (m_status != 3 || m_attackAniInfo == null || GetComponent<Animator>()) {
 			return;
 		}
 		m_frame++;
+		if (m_frame == 1 && m_attackAniInfo.m_startEvent != string.Empty) {
+			gameObject.SendMessage(m_attackAniInfo.m_startEvent, SendMessageOptions.DontRequireReceiver);
+		}
 		if (m_frame == m_attackAniInfo.m_hitFrame) {
-			gameObject.SendMessage("onAttack", SendMessageOptions.DontRequireReceiver);
+			gameObject.SendMessage(m_attackAniInfo.m_hitEvent, SendMessageOptions.DontRequireReceiver);
 		}
 		if (m_frame == m_attackAniInfo.m_frameCount) {
-			gameObject.SendMessage("onAttackEnd", SendMessageOptions.DontRequireReceiver);
+			gameObject.SendMessage(m_attackAniInfo.m_endEvent, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

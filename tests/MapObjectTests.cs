@@ -100,16 +100,19 @@ public class MapObjectTests : GameTest
 	}
 
 	[Fact]
-	public void AFoeWithAGunAimsAtThePlayerAndItsShotTakesHp()
+	public void AFoeWithAGunStopsShortLocksItsGunOnThePlayerAndShootsAgainAfterItsWait()
 	{
 		enter("gunner");
-		GameObject gun = find("gun");
-		run("call EnemyGun startLockAngle", "frames 2");
-		// facing left, the gun turns down towards the player, who is lower and to the left
+		GameObject foe = find("EnemyGun"), gun = find("gun");
+		run("frames 100");
+		// stopped in range, well beyond a melee reach, the gun turned down towards the player
+		Assert.InRange(foe.transform.position.x - player.transform.position.x, 3f, 6f);
 		Assert.InRange(gun.transform.eulerAngles.z, 1f, 10f);
-		run("call EnemyGun onFire", "frames 20");
+		Assert.Equal("3/10", text("HPText"));
+		run("frames 25");
 		Assert.Equal("2/10", text("HPText"));
-		run("call EnemyGun endLockAngle");
 		Assert.Equal(0f, gun.transform.eulerAngles.z, 0.1f);
+		run("frames 180");
+		Assert.Equal("1/10", text("HPText"));
 	}
 }
