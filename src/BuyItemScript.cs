@@ -91,8 +91,8 @@ public class BuyItemScript : MonoBehaviour {
 			if (category=="item") {
 				//얻을땐 맵을봐서 놔둠.
 				Vector2 playerpos=autoMapShowScript.getPlayerTiledPos();
-				// A negative tile coordinate means no player position; resources are already
-				// spent, the item is not placed and the row stays open.
+				// A negative tile coordinate means no player position; the item then goes to the
+				// inventory below, as the resources are already spent.
 				if(playerpos.x>=0 && playerpos.y>=0){
 					autoMapShowScript.putAndMoveItemToScene(m_lid);
 
@@ -104,22 +104,21 @@ public class BuyItemScript : MonoBehaviour {
 					}
 					return;
 				}
-			}else {
-				//그 외는 인벤에 보관
-				string invenkey=GDataClassScript.Instance.addItem(m_lid);
-				UIToolBarScript uiItemScript=null;
-				if(uiItemScript==null){
-					GameObject uiItemObj=GameObject.Find("UIItemMenu");
-					if(uiItemObj){
-						uiItemScript=uiItemObj.GetComponent<UIToolBarScript>();
-					}
-				}
-				if (uiItemScript) {
-					uiItemScript.tryAdd(invenkey);
-					uiItemScript.Relist();
-				}
-				gameObject.GetComponentInParent<OnDeleteThisScript>().onDeleteThis();
 			}
+			//그 외는 인벤에 보관
+			string invenkey=GDataClassScript.Instance.addItem(m_lid);
+			UIToolBarScript uiItemScript=null;
+			if(uiItemScript==null){
+				GameObject uiItemObj=GameObject.Find("UIItemMenu");
+				if(uiItemObj){
+					uiItemScript=uiItemObj.GetComponent<UIToolBarScript>();
+				}
+			}
+			if (uiItemScript) {
+				uiItemScript.tryAdd(invenkey);
+				uiItemScript.Relist();
+			}
+			gameObject.GetComponentInParent<OnDeleteThisScript>().onDeleteThis();
 		}
 	}
 }

@@ -9,8 +9,8 @@ public class CommonMenusScript : MonoBehaviour {
 
 	/// <summary>
 	/// Spreads the shown buttons (the active child Buttons) evenly across this object's width, each
-	/// keeping its height. RewardReportScript calls it every frame once the rewards are shown, so it
-	/// only places them.
+	/// keeping its height. RewardReportScript calls it once the rewards are shown, so it only places
+	/// them.
 	/// </summary>
 	public void setButtons () {
 		List<RectTransform> list = new List<RectTransform> ();

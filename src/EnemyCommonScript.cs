@@ -872,8 +872,10 @@ public class EnemyCommonScript : ItemCommonScript {
                 m_mapInfo = GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>();
             }
 
-            // On water the horizontal step is undone and a pause starts.
-            if (m_itemInfo && m_itemInfo.m_type=="water") {
+            // On a water tile the horizontal step is undone and a pause starts.
+            DrawableItemScript tileInfo = m_mapInfo.getTiledInfo((int)(transform.position.x / m_mapInfo.m_tiledWdith),
+                (int)(transform.position.y / m_mapInfo.m_tiledHeight));
+            if (tileInfo && tileInfo.m_type=="water") {
                 standT = standTime;
                 transform.position = thisPos;
             }
@@ -1214,9 +1216,7 @@ public class EnemyCommonScript : ItemCommonScript {
         if (otherObj.tag == "slug") {
             SlugCommonScript otherSlugInfo = otherObj.GetComponent<SlugCommonScript>();
 
-            // This reads m_fixed before the null check on otherSlugInfo, so a "slug"-tagged object
-            // without the component throws here when the enemy is on a ship.
-            if (m_onShip && otherSlugInfo.m_fixed) {
+            if (m_onShip && otherSlugInfo && otherSlugInfo.m_fixed) {
                 return;
             }
 
@@ -1254,7 +1254,7 @@ public class EnemyCommonScript : ItemCommonScript {
         if (otherObj.tag == "slug") {
             SlugCommonScript otherSlugInfo = otherObj.GetComponent<SlugCommonScript>();
 
-            if (m_onShip && otherSlugInfo.m_fixed) {
+            if (m_onShip && otherSlugInfo && otherSlugInfo.m_fixed) {
                 return;
             }
 

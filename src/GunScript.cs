@@ -892,9 +892,10 @@ public class GunScript : MonoBehaviour {
 			// Casts along the aim against solid layers and enemies to find where the beam stops.
 			RaycastHit2D[] tempR = Physics2D.LinecastAll(new Vector2(temp.x , temp.y) , GDataClassScript.Instance.getLinePosByAngle(10000 , angle.z) 
 			                                         , 1 << LayerMask.NameToLayer("ground") | 1 << LayerMask.NameToLayer("box") | 1 << LayerMask.NameToLayer("dbox") | 1 << LayerMask.NameToLayer("bground") | 1 << LayerMask.NameToLayer("enemy") );
-			Vector2 pos = new Vector2();
-			// With no hit, the beam length stays 40. The first non-trigger collider, in returned
-			// order, that is not the gun itself sets the length.
+			// With no hit, the beam length stays 40 and its end is at that length along the aim.
+			// The first non-trigger collider, in returned order, that is not the gun itself sets
+			// the length and the end.
+			Vector2 pos = new Vector2(temp.x , temp.y) + GDataClassScript.Instance.getLinePosByAngle(40 , angle.z);
 			float tempDis = 40;
 			bool gotObj = false;
 			foreach(RaycastHit2D t in tempR){
@@ -1404,7 +1405,7 @@ public class GunScript : MonoBehaviour {
 
 			float tempAtt = this.m_slugAtk;
 			if(tempAtt <0){
-				float temp = Mathf.Pow(1.05f , this.m_level) * 1.5f;
+				tempAtt = Mathf.Pow(1.05f , this.m_level) * 1.5f;
 			}
 			shifter.m_atk.text = tempAtt.ToString() ;
 

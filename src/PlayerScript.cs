@@ -57,6 +57,7 @@ public class PlayerScript : ItemCommonScript
 		public int jumpForceTime = 30;
 	
 		public float jumpHeight;
+		private float m_baseSpeed;
 	
 		public bool m_isRuning;
 		public int m_attackButtonT;
@@ -299,7 +300,7 @@ public class PlayerScript : ItemCommonScript
 												m_leftGunImage = gunimg.GetComponent<Image> ();
 												if (m_leftGunImage) {
 														m_leftGunImage.sprite = null;
-														m_leftGunImage.color = new Color (1, 1, 1, 1);
+														m_leftGunImage.color = new Color (0, 0, 0, 0);
 												}
 										}
 								} else {
@@ -321,7 +322,7 @@ public class PlayerScript : ItemCommonScript
 												}
 										}
 								} else {
-										m_gunImage.sprite = m_gun.GetComponent<SpriteRenderer> ().sprite;
+										m_gunImage.sprite = m_defGun.GetComponent<SpriteRenderer> ().sprite;
 										m_gunImage.color = new Color (1, 1, 1, 0.5f);
 								}
 						}
@@ -346,7 +347,7 @@ public class PlayerScript : ItemCommonScript
 												m_leftGunImage = gunimg.GetComponent<Image> ();
 												if (m_leftGunImage) {
 														m_leftGunImage.sprite = null;
-														m_leftGunImage.color = new Color (1, 1, 1, 1);
+														m_leftGunImage.color = new Color (0, 0, 0, 0);
 												}
 										}
 								} else {
@@ -836,6 +837,9 @@ public class PlayerScript : ItemCommonScript
 				// back to the template5 weapon.
 				if (GDataClassScript.Instance.m_gameMode >= 1) {
 						if (m_itemSword != null && m_itemSword.Length > 0) {
+								// setupItem without a scene lid clears m_itemSword, so the saved
+								// one is put back after it.
+								string tempSwordLid = m_itemSword;
 								GameObject tempSwordObj = m_rm.makeObjectByLid (m_itemSword);
 								if (tempSwordObj) {
 										setupItem (tempSwordObj);
@@ -847,6 +851,7 @@ public class PlayerScript : ItemCommonScript
 												Debug.Log ("setup sword def" + m_itemSword);
 										}
 								}
+								m_itemSword = tempSwordLid;
 						}
 				}
 
@@ -931,6 +936,7 @@ public class PlayerScript : ItemCommonScript
 						entry.callback = new EventTrigger.TriggerEvent ();
 						tempAction = new UnityEngine.Events.UnityAction<BaseEventData> (onButtonADown);
 						entry.callback.AddListener (tempAction);
+						trigger.triggers.Add (entry);
 						entry = new EventTrigger.Entry ();
 						entry.eventID = EventTriggerType.PointerExit;
 						entry.callback = new EventTrigger.TriggerEvent ();
@@ -998,6 +1004,7 @@ public class PlayerScript : ItemCommonScript
 						entry.callback = new EventTrigger.TriggerEvent ();
 						tempAction = new UnityEngine.Events.UnityAction<BaseEventData> (onButtonXDown);
 						entry.callback.AddListener (tempAction);
+						trigger.triggers.Add (entry);
 						entry = new EventTrigger.Entry ();
 						entry.eventID = EventTriggerType.PointerExit;
 						entry.callback = new EventTrigger.TriggerEvent ();
@@ -1913,7 +1920,7 @@ public class PlayerScript : ItemCommonScript
 						m_level++;
 						m_levelPoints++;
 						m_skillPoints += 1;
-						configAttribute (true);
+						configAttribute (false);
 						// After a level-up, HP and MP are raised to at least the fraction
 						// m_addHpMpWhenLevelUp of their new maximums. They are never lowered. With
 						// m_hpMax 20 and a factor of 0.5, HP below 10 becomes 10.
@@ -1976,6 +1983,12 @@ public class PlayerScript : ItemCommonScript
 				// points it reaches zero or goes negative.
 				m_atkSpeed = 1f - m_atkSpeedPoints / 10f * 0.5f;
 				m_atkSpeed = m_atkSpeed + m_atkSpeed * m_atkSpeedR;
+
+				// Speed has no points: its base is the speed first seen here.
+				if (m_baseSpeed <= 0) {
+						m_baseSpeed = m_speed;
+				}
+				m_speed = m_baseSpeed;
 		
 				// The elemental values computed above from the ratios are cleared here. After this
 				// point, the elemental values come only from the equipment summed below.
@@ -2054,7 +2067,7 @@ public class PlayerScript : ItemCommonScript
 								// Percentage bonuses apply to the running total. As a result, the
 								// order in which slots are processed changes the final max HP.
 								m_hpMax += m_hpMax * (tempItemXObjInfo.m_hpR / delNum);
-								m_mpMax += m_hpMax * (tempItemXObjInfo.m_hpR / delNum);
+								m_mpMax += m_mpMax * (tempItemXObjInfo.m_mpR / delNum);
 								// The attack ratio bonus scales the point-based attack scale, not
 								// the current attack, so it does not compound across items.
 								m_atk += extraAtk * (tempItemXObjInfo.m_atkR / delNum);
@@ -2079,8 +2092,8 @@ public class PlayerScript : ItemCommonScript
 								m_flashDef += m_flashDef * (tempItemXObjInfo.m_flashDefR / delNum);
 
 								m_atkSpeed += m_atkSpeed * (tempItemXObjInfo.m_atkSpeedR / delNum);
-								// Each call multiplies m_speed in place. Repeating configAttribute
-								// without resetting m_speed compounds the speed ratio.
+								// m_speed starts each configAttribute from m_baseSpeed, so the
+								// speed ratio does not compound.
 								m_speed += m_speed * (tempItemXObjInfo.m_speedR / delNum);
 								m_jumpR += tempItemXObjInfo.m_jumpR;
 						}
@@ -2150,10 +2163,10 @@ public class PlayerScript : ItemCommonScript
 				}
 				m_gun.SetActive (false);
 				// The default gun is shown when the equipped gun is out of MP or returns no shot.
-				// It is reparented under the gun base once.
+				// It is reparented under the gun base, or the player when there is none, once.
 				m_defGun.SetActive (true);
 
-				if (m_defGun.transform.parent != m_gunBase.transform) {
+				if (m_defGun.transform.parent != (m_gunBase ? m_gunBase.transform : transform)) {
 						m_defGun.transform.localScale = transform.localScale;
 						m_defGun.SetActive (true);
 						if (m_gunBase) {
@@ -2559,6 +2572,7 @@ public class PlayerScript : ItemCommonScript
 										if (m_curReward.m_onShop && m_curReward.m_price != 0) {
 												if (GDataClassScript.Instance.m_coinsCount < m_curReward.m_price) {
 														GDataClassScript.Instance.showNote ("金币不够");
+														Destroy (gunObj);
 														return true;
 												}
 												GDataClassScript.Instance.m_coinsCount -= (long)m_curReward.m_price;
@@ -2582,6 +2596,7 @@ public class PlayerScript : ItemCommonScript
 										if (m_curReward.m_onShop && m_curReward.m_price != 0) {
 												if (GDataClassScript.Instance.m_coinsCount < m_curReward.m_price) {
 														GDataClassScript.Instance.showNote ("金币不够");
+														Destroy (newPlayerObj);
 														return true;
 												}
 												GDataClassScript.Instance.m_coinsCount -= (long)m_curReward.m_price;
@@ -2627,6 +2642,7 @@ public class PlayerScript : ItemCommonScript
 										Destroy (mapObj.GetComponent<AutoMapShowScript> ().m_playerInfo.m_recvObject.GetComponent<RewardCommonScript> ());
 										Camera.main.GetComponent<CameraConMainScript> ().targetObj = tObj;
 										toWaitMode ();
+										Destroy (newPlayerObj);
 										m_curReward = null;
 										return true;
 								}
@@ -3315,9 +3331,10 @@ public class PlayerScript : ItemCommonScript
 								if (tempInfo.m_type == "gun" && GDataClassScript.Instance.m_curGame == "sfGame") {
 										tempR = m_itemLeftGun;
 										GameObject tempLeftGunObj = m_gun;
+										string tempLeftGunLid = m_itemGun;
 										m_gun = null;
 										setupGunToRight (tempObj, c_sceneLid);
-										setupGunToLeft (tempLeftGunObj, m_itemGun);
+										setupGunToLeft (tempLeftGunObj, tempLeftGunLid);
 								}
 						
 								if (tempInfo.m_type == "shield") {

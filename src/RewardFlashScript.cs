@@ -45,10 +45,15 @@ public class RewardFlashScript : MonoBehaviour
 	}
 
     /// <summary>
-    /// Restores the default material and removes this component, which ends the flashing.
+    /// Restores the default material, destroys the flash's own copy and removes this component,
+    /// which ends the flashing.
     /// </summary>
     public void setToDefMat()
     {
+        if (m_mat)
+        {
+            Destroy(m_mat);
+        }
         this.GetComponent<SpriteRenderer>().material = this.m_defMat;
         Destroy(this);
     }

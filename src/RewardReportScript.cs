@@ -127,13 +127,14 @@ public class RewardReportScript : MonoBehaviour {
             return;
         }
 
-        if (m_list.Count > 0)
+        if (m_list != null && m_list.Count > 0)
         {
             showAReward();
         }
         else
         {
-            // Reached once the queue is empty.
+            // Reached once the queue is empty; the timer goes back to idle.
+            m_timer = -1;
             for (int i = 0; i < m_buttonList.Count; i++) {
                 GameObject obj = m_buttonList[i];
                 obj.SetActive(true);

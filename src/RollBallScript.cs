@@ -153,7 +153,7 @@ public class RollBallScript : MonoBehaviour
                 1 << LayerMask.NameToLayer("ground") | 1 << LayerMask.NameToLayer("box"));
             int chk = 0;
             foreach (RaycastHit2D h in cols) {
-                if (h && !h.collider.isTrigger) {
+                if (h && !h.collider.isTrigger && h.collider.gameObject != this.gameObject) {
                     chk = 1;
                     break;
                 }
@@ -191,7 +191,8 @@ public class RollBallScript : MonoBehaviour
         {
             m_rb = this.gameObject.GetComponent<Rigidbody2D>();
         }
-        // Rolling starts only after touching ground.
+        // Rolling starts only after touching ground, and spins from where it stands now.
+        m_lastx = this.gameObject.transform.position.x;
         m_runing = 1;
     }
 

@@ -128,10 +128,11 @@ public class ShowTextDlgScript : MonoBehaviour
 
     /// <summary>
     /// Shows c_text, looked up through getStr, in the plain dialog at the same offset as the
-    /// trigger path.
+    /// trigger path, in place of any dialog still open.
     /// </summary>
     public void showText(string c_text)
     {
+        closeDlg();
         GameObject prefab = (GameObject)Resources.Load("UITextDlg");
         if (prefab)
         {

@@ -100,6 +100,22 @@ public class MapObjectTests : GameTest
 	}
 
 	[Fact]
+	public void WornRatiosRaiseEachOwnStatOnceHoweverOftenTheStatsAreWorkedOut()
+	{
+		enter("parts");
+		run("press ButtonL", "frames 32", "release ButtonL", "frames 2", "press ButtonX", "release ButtonX", "frames 1");
+		RewardCommonScript worn = data.getItemObjBySceneLid(player.m_itemH).GetComponent<RewardCommonScript>();
+		worn.m_hpR = 1;
+		worn.m_mpR = 0.5f;
+		worn.m_speedR = 0.5f;
+		player.configAttribute(false);
+		player.configAttribute(false);
+		Assert.Equal(30, player.m_hpMax);
+		Assert.Equal(150, player.m_mpMax, 0.001f);
+		Assert.Equal(6.1f * 1.5f, player.m_speed, 0.001f);
+	}
+
+	[Fact]
 	public void AFoeWithAGunStopsShortLocksItsGunOnThePlayerAndShootsAgainAfterItsWait()
 	{
 		enter("gunner");

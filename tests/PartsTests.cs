@@ -329,6 +329,8 @@ public class PartsTests : GameTest
 		g.showGunInfo(panel);
 		Assert.Equal("[Standard]", ib.m_type.text);
 		Assert.Equal((10 / 60f).ToString(), ib.m_speed.text);
+		// before its first shot, the attack its level gives
+		Assert.Equal((Mathf.Pow(1.05f, g.m_level) * 1.5f).ToString(), ib.m_atk.text);
 		g.showGunInfo(null);
 	}
 

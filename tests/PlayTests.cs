@@ -217,6 +217,21 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void ASwordWornFromTheBagIsStillWornInASecondRun()
+	{
+		enter("default", "set GData m_gameMode 1");
+		data.addItem("lgrWood", null, null, null, 2);
+		run("call MapEditor onButtonItemBuild", "frames 1", "call UIItemListCell(Clone) onButtonBuy", "frames 1");
+		EngineLoop.Press(all("UIToolBarButton(Clone)")[0]);
+		run("frames 1", "press ButtonX", "release ButtonX", "frames 1", "call Player save");
+		string sword = player.m_itemSword;
+		Assert.Equal("lgrswordTorchA", data.getItemInfoBySceneLid(sword)["itemid"]);
+		EngineLoop.Reset();
+		enter("default", "set GData m_gameMode 1");
+		Assert.Equal(sword, player.m_itemSword);
+	}
+
+	[Fact]
 	public void ExpCountsInMode1AndLevelsUpAtTenTimesTheCubeOfTheLevel()
 	{
 		enter();
@@ -232,7 +247,8 @@ public class PlayTests : GameTest
 		Assert.Equal(2, p.m_level);
 		Assert.Equal(0, p.m_exp);
 		Assert.Equal(50, p.m_mp, 0.001f);
-		Assert.True(p.m_hp >= p.m_hpMax / 2);
+		// HP 3 is raised to half of 10, not replaced by the saved HP
+		Assert.Equal(5, p.m_hp, 0.001f);
 		Assert.Equal("Lv.2", text("LVText"));
 		p.onAddExp(79);
 		Assert.Equal(2, p.m_level);

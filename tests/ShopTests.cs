@@ -281,7 +281,7 @@ public class ShopTests : GameTest
 		sign.transform.position += new Vector3(10, 0, 0);
 		run("frames 2");
 		Assert.Null(find("UITextDlgTiled(Clone)"));
-		Assert.Equal("Hello", run("call store showText Hello", "frames 1", "screen").Split('\n').Single(l => l.StartsWith("text DlgText")).Substring(14));
+		Assert.Equal("Hello", run("call store showText Hi", "call store showText Hello", "frames 1", "screen").Split('\n').Single(l => l.StartsWith("text DlgText")).Substring(14));
 		run("call store closeDlg", "frames 1");
 		Assert.Null(find("UITextDlg(Clone)"));
 		sign.transform.position = find("Player").transform.position;
@@ -311,6 +311,10 @@ public class ShopTests : GameTest
 			b.AddComponent<Button>();
 			b.transform.parent = report.transform;
 		}
+		// with no reward, the buttons come at once
+		rr.StartAni();
+		run("frames 2");
+		Assert.Equal(2, all("MenuButton").Count);
 		rr.addReword("lgr1", 25);
 		rr.addReword("GunA", 1);
 		rr.StartAni();
@@ -326,5 +330,9 @@ public class ShopTests : GameTest
 		Assert.Equal(new[] { -100f, 100f }, counts.Select(o => o.transform.parent.GetComponent<RectTransform>().anchoredPosition.x));
 		List<GameObject> buttons = all("MenuButton");
 		Assert.Equal(new[] { -100f, 100f }, buttons.Select(o => o.GetComponent<RectTransform>().anchoredPosition.x));
+		// placed once, then left alone
+		buttons[0].GetComponent<RectTransform>().anchoredPosition = new Vector2(7, 0);
+		run("frames 1");
+		Assert.Equal(7f, buttons[0].GetComponent<RectTransform>().anchoredPosition.x);
 	}
 }

@@ -263,6 +263,11 @@ namespace UnityEngine
 				return;
 			}
 			GameObject go = c_obj as GameObject;
+			if (go == null && !(c_obj is Component)) {
+				// an asset, such as a material
+				c_obj.m_destroyed = true;
+				return;
+			}
 			if (go == null) {
 				Component c = (Component)c_obj;
 				if (c is MonoBehaviour && ((MonoBehaviour)c).m_awoken) {
