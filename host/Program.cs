@@ -77,7 +77,7 @@ public static class HostScene
 			}
 			else
 			{
-				obj.SendMessage(w[2],(object)w[3]);
+				obj.SendMessage(w[2],w[3]);
 			}
 		}
 		else

@@ -49,7 +49,7 @@ public class AutoHideAndDeleteScript : MonoBehaviour
                     // Deactivated before alpha is restored, so the reset to opaque is never seen
                     // but is ready for reuse.
                     gameObject.SetActive(false);
-                    color.a = (float)(1);
+                    color.a = 1.0f;
                     m_r.material.color = color;
                     m_r.color = color;
                     // Only this component is removed; a reused object needs a fresh one added to
@@ -95,7 +95,7 @@ public class AutoHideAndDeleteScript : MonoBehaviour
             }
 
             Color color = m_r.color;
-            color.a = (float)(1);
+            color.a = 1.0f;
             m_r.material.color = color;
             m_r.color = color;
             GameObject.Destroy(this);

@@ -603,7 +603,7 @@ public class PlayerScript : ItemCommonScript
 										m_pv = GetComponent<PhotonView> ();
 								}
 								if (m_pv) {
-										m_pv.RPC ("setAniRPC", (PhotonPlayer)null, 3);
+										m_pv.RPC ("setAniRPC", null, 3);
 								}
 						}		
 			
@@ -1700,7 +1700,7 @@ public class PlayerScript : ItemCommonScript
 										// Run dust and the run sound are limited to once per 15
 										// physics steps.
 										if (m_runDustCount < 1) {
-												GameObject newRunDust = (GameObject)Instantiate (m_runDust, transform.position + new Vector3 (0, -0f, 1), transform.rotation);
+												GameObject newRunDust = (GameObject)Instantiate (m_runDust, transform.position + new Vector3 (0, 0, 1), transform.rotation);
 												if (m_runSound) {
 														m_runSound.Play ();
 												}
@@ -1838,7 +1838,7 @@ public class PlayerScript : ItemCommonScript
 																						Vector2 tempVel = m_body.velocity;
 																						tempVel.y = 0.01f;
 																						m_body.velocity = tempVel;
-																						m_body.AddForce ((Vector3)(new Vector3 (0, jumpForce * 2, 0)));
+																						m_body.AddForce (new Vector3 (0, jumpForce * 2, 0));
 																						jumping = 1;
 																				}
 																		}
@@ -2120,7 +2120,7 @@ public class PlayerScript : ItemCommonScript
 				}
 				m_directionT = false;
 				m_targetPos = new Vector3 (0, 0, 0);
-				m_rigidBody.velocity = (Vector3)new Vector3 (0, 0, 0);
+				m_rigidBody.velocity = new Vector3 (0, 0, 0);
 		}
 
 		public void switchGun ()
@@ -3222,17 +3222,16 @@ public class PlayerScript : ItemCommonScript
 				byte[] bytes = newSTex2DT.EncodeToPNG ();
 				PhotonView tempPV = GetComponent<PhotonView> ();
 				if (tempPV) {
-						tempPV.RPC ("updateImageRPC", (PhotonPlayer)null, new object[] { bytes });
+						tempPV.RPC ("updateImageRPC", null, new object[] { bytes });
 				}
 		}
 
 		[PunRPC]
 		public void updateImageRPC (byte[] c_byte)
 		{
-				byte[] fileData = (byte[])c_byte;
 				// The texture size is a placeholder: LoadImage resizes it to the PNG's dimensions.
 				Texture2D tex = new Texture2D (1, 1);
-				tex.LoadImage (fileData);
+				tex.LoadImage (c_byte);
 				tex.filterMode = FilterMode.Point;
 				tex.Apply ();
 				m_itemInfo.m_tex = tex;

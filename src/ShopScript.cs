@@ -346,7 +346,7 @@ public class ShopScript : MonoBehaviour, IStoreListener
 
             if (o)
             {
-                RewardCommonScript itemInfoSc = (RewardCommonScript)o.GetComponent<RewardCommonScript>();
+                RewardCommonScript itemInfoSc = o.GetComponent<RewardCommonScript>();
                 if (itemInfoSc)
                 {
                     strCategory = itemInfoSc.m_category;
@@ -355,7 +355,7 @@ public class ShopScript : MonoBehaviour, IStoreListener
                     strName = itemInfoSc.m_name;
                 }
 
-                DrawableItemScript itemScript = (DrawableItemScript)o.GetComponent<DrawableItemScript>();
+                DrawableItemScript itemScript = o.GetComponent<DrawableItemScript>();
                 if (itemScript && itemScript.m_resType != "pre")
                 {
                     GameObject.Destroy(o);
@@ -421,13 +421,13 @@ public class ShopScript : MonoBehaviour, IStoreListener
     public void onButtonClick(GameObject c_obj)
     {
         GameObject o = c_obj;
-        ButtonInfoScript bis = (ButtonInfoScript)o.GetComponent<ButtonInfoScript>();
+        ButtonInfoScript bis = o.GetComponent<ButtonInfoScript>();
 
         if (bis.m_buttonIndex < 0 || bis.m_buttonIndex >= m_list.Count)
         {
             return;
         }
-        if (((string)m_list[bis.m_buttonIndex]["type"]).ToString() != "m" && GDataClassScript.Instance.getItemCount(m_list[bis.m_buttonIndex]["itemid"], true) > 0)
+        if (m_list[bis.m_buttonIndex]["type"].ToString() != "m" && GDataClassScript.Instance.getItemCount(m_list[bis.m_buttonIndex]["itemid"], true) > 0)
         {
             return;
         }
@@ -467,9 +467,9 @@ public class ShopScript : MonoBehaviour, IStoreListener
         for (int i = 0; i < m_objList.Count; i++)
         {
             GameObject o = m_objList[i];
-            ButtonInfoScript bis = (ButtonInfoScript)o.GetComponent<ButtonInfoScript>();
-            shopButtonScript ss = (shopButtonScript)o.GetComponent<shopButtonScript>();
-            if (((string)m_list[bis.m_buttonIndex]["type"]).ToString() != "m" && GDataClassScript.Instance.getItemCount(m_list[bis.m_buttonIndex]["itemid"], true) > 0)
+            ButtonInfoScript bis = o.GetComponent<ButtonInfoScript>();
+            shopButtonScript ss = o.GetComponent<shopButtonScript>();
+            if (m_list[bis.m_buttonIndex]["type"].ToString() != "m" && GDataClassScript.Instance.getItemCount(m_list[bis.m_buttonIndex]["itemid"], true) > 0)
             {
                 ss.m_buyedImage.SetActive(true);
                 ss.m_priceTextAndImage.SetActive(false);
@@ -779,7 +779,7 @@ public class ShopScript : MonoBehaviour, IStoreListener
                     }
 
                     strNote += GDataClassScript.Instance.getStr("\r\n每秒输出") + ": " + (Mathf.Pow(1.05f, gunSc.m_level) * 10 * 1.5f).ToString();
-                    RewardCommonScript itemInfoSc = (RewardCommonScript)curItem.GetComponent<RewardCommonScript>();
+                    RewardCommonScript itemInfoSc = curItem.GetComponent<RewardCommonScript>();
                     if (itemInfoSc && itemInfoSc.m_note != null && itemInfoSc.m_note.Length > 0)
                     {
                         strNote += GDataClassScript.Instance.getStr(itemInfoSc.m_note);
@@ -796,7 +796,7 @@ public class ShopScript : MonoBehaviour, IStoreListener
                     bss.m_note.text = data["note"];
                 }
 
-                if (((string)m_list[idx]["type"]).ToString() != "m" && GDataClassScript.Instance.getItemCount(m_list[idx]["itemid"], true) > 0)
+                if (m_list[idx]["type"].ToString() != "m" && GDataClassScript.Instance.getItemCount(m_list[idx]["itemid"], true) > 0)
                 {
                     bss.m_buyedImage.SetActive(true);
                 }

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public static class EngineLoop
 	{
-		const float c_frameTime = 1f / 60f;
+		internal const float c_frameTime = 1f / 60f;
 
 		class Pending
 		{
